@@ -40,7 +40,7 @@ namespace Velterel.Controller
 
 			// The analytics name depends on the activity set chosen by the last
 			// ShowMiniGameCommand.
-			if (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Set.Minigames)
+			if (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Type.Games)
 			{
 				AnalyticsService.Log(
 					"MiniGamePassed",

@@ -28,7 +28,7 @@ namespace Velterel.Controller
 			// A game already finished is not counted as quit a second time.
 			if (!eventData.IsFinished)
 			{
-				if (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Set.Minigames)
+				if (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Type.Games)
 				{
 					AnalyticsService.Log(
 						"MiniGameCanceled",

@@ -4,7 +4,6 @@ using Velterel;
 using Velterel.Service;
 using Velterel.View;
 using Velterel.Model;
-using strange.extensions.dispatcher.api;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using UnityEngine;
 

@@ -22,7 +22,7 @@ namespace Velterel.Controller
 
 		public override void Execute()
 		{
-			if (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Set.Minigames)
+			if (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Type.Games)
 			{
 				AnalyticsService.Log(
 					"MiniGameOpened", 

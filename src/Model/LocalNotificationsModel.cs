@@ -3,6 +3,7 @@ using Velterel.Constants;
 using System.Collections.Generic;
 using System;
 using Velterel.CrossPromo;
+using Velterel.Service;
 using UnityEngine.Purchasing;
 using Com.Viperstudio.Utils;
 

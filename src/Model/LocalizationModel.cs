@@ -4,7 +4,6 @@ using System.IO;
 using Com.Norbenia.Utils;
 using Velterel.Constants;
 using UnityEngine;
-using UnityEngine.Networking;
 
 
 namespace Velterel.Model
@@ -88,7 +87,7 @@ namespace Velterel.Model
 		{
 			// A file downloaded into persistentDataPath takes priority over the built-in Resources
 			// copy.
-			var localizationPath = Application.persistentDataPath + "/localization.json.json";
+			var localizationPath = Application.persistentDataPath + "/localization.json";
 
 			string response;
 

@@ -3,11 +3,9 @@ using UnityEngine;
 using strange.extensions.context.api;
 using Velterel.Constants;
 using strange.extensions.context.impl;
-using Velterel.Events;
 using Velterel.Tools;
 using Velterel.Controller;
 using System.Collections.Generic;
-using InControl;
 using Velterel.Model;
 using Analytics;
 

@@ -14,7 +14,7 @@ namespace Velterel.View
 	/// </summary>
 	public class BaseMiniGameUIView : BaseViewUI, IMiniGameUI
 	{
-		public System.Action OnAcceptClicked = () => { };
+		public System.Action OnAcceptClicked { get; set; } = () => { };
 
 		[SerializeField] private GameObject _buttonHome;
 		[SerializeField] private BumpButton _buttonAccept;

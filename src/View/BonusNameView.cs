@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Biz.cylaVik.SignalHandling.MVC.Impl;
 using Velterel.Constants;
 using Velterel.Service;
 using Velterel.Utils;

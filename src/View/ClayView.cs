@@ -9,8 +9,7 @@ using Velterel.Model;
 using Velterel.Service;
 using Velterel.Utils;
 using Velterel.View.Utils;
-using Velterel.Localization;
-using Velterel.Constants.BoneAnimations;
+using static Velterel.Constants.BoneAnimations;
 
 namespace Velterel.View
 {
@@ -360,7 +359,7 @@ namespace Velterel.View
 
         void CreateClayBucket()
         {
-            clayBucket = ViewUtil.CreateMeshedBoneAnimation("BoneAnimations/MiniGames/Clay/ClayBucket/", "ClayBucket", loadInDifferentThread : false);
+            clayBucket = ViewUtil.CreateMeshedBoneAnimation("BoneAnimations/MiniGames/Clay/ClayBucket/", "ClayBucket");
 
             clayBucket.GoFirstFrame(MetaData.GetFor(Names.ClayMiniGame_ClayBucket).BaseAnimationName);
             clayBucket.Display.UnityTransform.SetParent(this.gameObject.transform);

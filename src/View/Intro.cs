@@ -8,7 +8,7 @@ using Velterel.View.OutroManagers;
 using Velterel.View.Utils;
 using Velterel.Constants;
 using Velterel.Controller;
-using Velterel.Controller.ScreensEventPayloads;
+using static Velterel.Controller.ScreensEventPayloads;
 using Velterel.View.Components;
 using Velterel.View.IntroSubviews;
 using Velterel.Service;
@@ -123,8 +123,8 @@ namespace Velterel.View {
 						});
 					}
 				}, 
-				               scaleUpTime: 3.0f, 
-				               scaleDownTime: 0.0f);
+				               finishDelay: 3.0f, 
+				               startDelay: 0.0f);
 			});
 		
 		}
@@ -143,8 +143,8 @@ namespace Velterel.View {
 						Explode(go);
 					});
 				}, 
-				               scaleUpTime: 0.0f,
-				               scaleDownTime: 0.0f);
+				               finishDelay: 0.0f,
+				               startDelay: 0.0f);
 			});
 		}
 		

@@ -6,7 +6,7 @@ using Velterel.View.OutroSubviews;
 using Velterel.View.Utils;
 using Velterel.Service;
 using Velterel.Model;
-using Velterel.Controller.ScreensEventPayloads;
+using static Velterel.Controller.ScreensEventPayloads;
 using Velterel.Controller;
 
 namespace Velterel.View

@@ -1,11 +1,9 @@
 #region using
 
 using Biz.cylaVik.DragonBones_v_ColoredMeshes;
-using Biz.cylaVik.DragonBones_v_ColoredMeshes.Structs;
 using DG.Tweening;
 using Velterel.Constants;
 using Velterel.Model;
-using Velterel.Model.MiniGames.Tracing;
 using Velterel.Service;
 using Velterel.View.Components;
 using Velterel.View.Utils;

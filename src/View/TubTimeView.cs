@@ -377,7 +377,7 @@ namespace Velterel.View
             List<int> positionsList = FormIndexesList();
             for (int i = 0; i < _emitCount; ++i)
             {
-                var newBubble = ViewUtil.Instantinate(_bubblePrefab, transform, false);
+                var newBubble = ViewUtil.Instantinate(_bubblePrefab, transform, false, false);
                 var component = newBubble.GetComponent<BubbleItem>();
                 component.Init(_letter, _wrongChance, false, positionsList[i]);
                 component.OnTouched = BubbleTouchedHandler;

@@ -211,7 +211,7 @@ namespace Velterel.View.BonusNameManagers
 			TouchDispatcher touch = shareIcon.AddComponent<TouchDispatcher>();
 			touch.OnTouched = (object obj) =>
 			{
-				TweensUtil.DoBump(shareIcon.transform, OnShareSelected, delay: 0f, damping: 0f);
+				TweensUtil.DoBump(shareIcon.transform, OnShareSelected, startDelay: 0f, finishDelay: 0f);
 			};
 		}
 
@@ -284,7 +284,7 @@ namespace Velterel.View.BonusNameManagers
 						// gives 1 to 3.
 						SoundService.PlaySound("sfx_ui_confirm_0" + UnityEngine.Random.Range(1, 3), SoundService.SoundType.SFX);
                         SoundService.PlaySound("sfx_ui_boing", SoundService.SoundType.SFX);
-                        TweensUtil.DoBump(tabIcon.transform, delay: 0f, damping: 0f);
+                        TweensUtil.DoBump(tabIcon.transform, startDelay: 0f, finishDelay: 0f);
 						_transformPanel.DOLocalMoveY(-ViewValues.ViewHeightHalf, BonusNameValues.Panel.TweenDuration).OnComplete(() =>
 						{
 							OnShareSelected();

@@ -105,10 +105,10 @@ namespace Velterel.View.IntroSubviews {
 				GameObject lettersContour = LetterViewUtil.CreateDashedLinesFor(letterMesh, 
 				                                                                Constants.LetterMeshValues.GetRingsHolesDataFor(_nextLetter[0], Constants.LetterMeshValues.Font.Burbank),
 				                                                                ColorLetterContour,
-				                                                                outerRingScale: 0.04f,
-				                                                                innerRingScale: 0.07f,
-				                                                                lineScale: 0.1f,
-				                                                                lineLength: 1.0f);
+				                                                                dashThick: 0.04f,
+				                                                                dashLong: 0.07f,
+				                                                                dashGap: 0.1f,
+				                                                                scale: 1.0f);
 				lettersContour.transform.SetParent(_gameObjectLetter.transform, false);
 				lettersContour.transform.localPosition = new Vector3(0, 0, -1);
 			}

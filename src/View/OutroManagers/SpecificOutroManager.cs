@@ -1,4 +1,3 @@
-using Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation.WorldClock.Resources.Animation;
 using DG.Tweening;
 using Velterel.Constants;
 using Velterel.Model;

@@ -1,8 +1,7 @@
 using System;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation;
-using Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation.WorldClock;
-using Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation.WorldClock.Resources.Animation;
+using static Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation.WorldClock;
 using Velterel.Constants;
 using Velterel.Model;
 using Velterel.Utils;

@@ -83,14 +83,14 @@ namespace Velterel.View.OutroSubviews
     }
 
     /// <summary>
-    /// Only the Letters activity set picks the mini-game by the next letter's index; any other set
+    /// Only the Games activity set picks the mini-game by the next letter's index; any other set
     /// always goes to Tracing.
     /// </summary>
     private void GoNext()
     {
       var index = ActivitiesSet.GetNextLetterIndex(_letter);
       var nextLetter = ActivitiesSet.GetNextLetter(_letter);
-      var nextMiniGame = (ActivitiesSet.CurrentActivitiesSet == Activity.Letters) ? ActivitiesSet.GetGameFor(index) : MiniGame.Tracing;
+      var nextMiniGame = (ActivitiesSet.CurrentActivitiesSet == ActivitiesSet.Type.Games) ? ActivitiesSet.GetGameFor(index) : MiniGame.Tracing;
       Hide();
       // The callback is delayed 0.325 s so the hide animations can play first.
       StartCoroutine(CallNextCoroutine(nextLetter, nextMiniGame));

@@ -95,7 +95,7 @@ namespace Velterel.View.Popups
         /// </summary>
         private void LoadDownloadedImageIfExists()
         {
-            var pathToImage = Application.persistentDataPath + "/crossofferimage.png.png";
+            var pathToImage = Application.persistentDataPath + "/crossofferimage.png";
 
             if (File.Exists(pathToImage))
             {

@@ -152,10 +152,10 @@ namespace Velterel.View.TracingPainters
                 var alpha = x < 0 ? 0f : x > length ? 0f : x < TracingValues.Painters.RiverPainter.AlphaOffset ? x / TracingValues.Painters.RiverPainter.AlphaOffset : x > length - TracingValues.Painters.RiverPainter.AlphaOffset ? (length - x) / TracingValues.Painters.RiverPainter.AlphaOffset : 1f;
                 alphas[i] = alpha;
                 var t = _splineCalculator.GetTimeFor(x);
-                var splinePoint1 = _splineCalculator.GetSplinePoint(t);
+                var splinePoint1 = _splineCalculator.GetSplinePoint(t, 0f);
                 // The tangent is estimated from a point 0.01 further along the curve; near t = 1
                 // this sample lies beyond the end of the spline.
-                var splinePoint2 = _splineCalculator.GetSplinePoint(t + 0.01f);
+                var splinePoint2 = _splineCalculator.GetSplinePoint(t + 0.01f, 0f);
                 var direction = splinePoint2 - splinePoint1;
                 // Vector2.Angle is unsigned (0..180), so the sign of direction.y restores a full
                 // -180..180 heading.
@@ -275,8 +275,8 @@ namespace Velterel.View.TracingPainters
             // Alpha above 1 is not clamped into the multiplier; the unmodified bubble color is
             // used instead.
             var color = alpha < 1f ? TracingValues.Painters.RiverPainter.ColorBubbles * new Color(1f, 1f, 1f, alpha) : TracingValues.Painters.RiverPainter.ColorBubbles;
-            var p1 = _splineCalculator.GetSplinePoint(t1);
-            var p2 = _splineCalculator.GetSplinePoint(t2);
+            var p1 = _splineCalculator.GetSplinePoint(t1, 0f);
+            var p2 = _splineCalculator.GetSplinePoint(t2, 0f);
             var mainDir = (p1 - p2).normalized;
             // dir is perpendicular to the wave chord, so the sine offset ripples across the river,
             // not along it.

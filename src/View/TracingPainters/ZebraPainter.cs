@@ -123,8 +123,8 @@ namespace Velterel.View.TracingPainters
 
         private void AddTailsFor(float t0, float t1, float scale = 1f)
         {
-            var start = _splineCalculator.GetSplinePoint(t0);
-            var end = (_splineCalculator.GetSplinePoint(t1) - start).normalized;
+            var start = _splineCalculator.GetSplinePoint(t0, 0f);
+            var end = (_splineCalculator.GetSplinePoint(t1, 0f) - start).normalized;
             var normal = new Vector2(-end.y, end.x);
 
             // Three tufts per end, fanned to both sides of the tangent and swept backwards. The

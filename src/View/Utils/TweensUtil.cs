@@ -14,7 +14,7 @@ namespace Velterel.View.Utils
 		/// The first step tweens to the current scale, so it acts as a start delay of startDelay
 		/// seconds before the bump.
 		/// </summary>
-		public static void DoBump(Transform transform, System.Action callback = null, float finishDelay = 0f, float startDelay = 0f)
+		public static void DoBump(this Transform transform, System.Action callback = null, float finishDelay = 0f, float startDelay = 0f)
 		{			
 			var scale = transform.localScale;
 			var sequence = DOTween.Sequence();
@@ -56,7 +56,7 @@ namespace Velterel.View.Utils
         /// Not guarded against repeated calls; a second call mid-animation captures the already
         /// scaled value as its base.
         /// </summary>
-        public static void DoSimpleScaleUnscale(Transform transform)
+        public static void DoSimpleScaleUnscale(this Transform transform)
         {
             var scale = transform.localScale;
             var sequence = DOTween.Sequence();

@@ -1,5 +1,5 @@
 using Biz.cylaVik.DragonBones_v_ColoredMeshes;
-using Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation.WorldClock;
+using static Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation.WorldClock;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes.Factorys;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes.Materials;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes.Objects;

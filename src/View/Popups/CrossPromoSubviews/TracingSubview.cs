@@ -7,6 +7,7 @@ using Velterel.View.Utils;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using TracePainter = Velterel.View.Popups.CrossPromoManagers.TracePainter;
 
 namespace Velterel.View.Popups.CrossPromoSubviews
 {

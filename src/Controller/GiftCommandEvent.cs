@@ -1,0 +1,8 @@
+namespace Velterel.Controller
+{
+    public enum GiftCommandEvent
+    {
+        /// <summary>Data: the collected letter.</summary>
+        GiftCollected
+    }
+}

@@ -1,0 +1,7 @@
+namespace Velterel.Model
+{
+    public interface ICrossPromoModel
+    {
+        void Init();
+    }
+}

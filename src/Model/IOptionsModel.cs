@@ -1,0 +1,9 @@
+namespace Velterel.Model
+{
+    public interface IOptionsModel
+    {
+        void Load();
+        void Save();
+        Options GetOptionsInstance();
+    }
+}

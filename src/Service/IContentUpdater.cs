@@ -1,0 +1,8 @@
+namespace Velterel.Service
+{
+    public interface IContentUpdater
+    {
+        void UpdateContentIfRequired();
+        void DownloadVideoIfRequired();
+    }
+}

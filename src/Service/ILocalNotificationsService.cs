@@ -1,0 +1,8 @@
+namespace Velterel.Service
+{
+    public interface ILocalNotificationsService
+    {
+        void Init();
+        void ActivateLocalNotifications();
+    }
+}

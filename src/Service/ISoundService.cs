@@ -1,0 +1,7 @@
+namespace Velterel.Service
+{
+    public interface ISoundService
+    {
+        void Init();
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+
+namespace Velterel.Tools
+{
+	/// <summary>
+	/// Plain stand-in for the device's local notifications: scheduled notifications are kept in
+	/// memory by ID with their title, message and fire time.
+	/// </summary>
+	public class LocalNotificationManager
+	{
+		public class Notification
+		{
+			public string Title;
+			public string Message;
+			public DateTime FireTime;
+		}
+
+		public static readonly LocalNotificationManager Instance = new LocalNotificationManager();
+
+		public readonly Dictionary<int, Notification> Scheduled = new Dictionary<int, Notification>();
+
+		private int _lastID;
+
+		/// <summary>
+		/// Schedules a notification after the delay and returns its ID.
+		/// </summary>
+		public int CreateNotification(string title, string message, TimeSpan delay)
+		{
+			_lastID++;
+			Scheduled[_lastID] = new Notification { Title = title, Message = message, FireTime = DateTime.Now + delay };
+			return _lastID;
+		}
+
+		public void CancelNotification(int id)
+		{
+			Scheduled.Remove(id);
+		}
+
+		public void CancelAllNotifications()
+		{
+			Scheduled.Clear();
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Velterel.View
+{
+    public enum ChooseUserEvent
+    {
+        Skiped,
+        /// <summary>Data: the chosen User.</summary>
+        Choosed,
+        UsersChanged
+    }
+}

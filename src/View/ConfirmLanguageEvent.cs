@@ -1,0 +1,8 @@
+namespace Velterel.View
+{
+    public enum ConfirmLanguageEvent
+    {
+        /// <summary>Data: the chosen LocalizationLanguage.</summary>
+        Confirmed
+    }
+}

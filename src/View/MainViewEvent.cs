@@ -1,0 +1,8 @@
+namespace Velterel.View
+{
+    public enum MainViewEvent
+    {
+        Started,
+        MinutePassed
+    }
+}

@@ -1,0 +1,7 @@
+namespace Velterel.View
+{
+    public enum RateUsEvent
+    {
+        WantCollectGift
+    }
+}

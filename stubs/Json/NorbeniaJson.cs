@@ -1,0 +1,20 @@
+// Stand-in for the MiniJSON helper Com.Norbenia.Utils.Json (see JsonText.cs).
+using System.IO;
+using StandIn.Json;
+
+namespace Com.Norbenia.Utils
+{
+    public static class Json
+    {
+        /// <summary>Reads the whole text: Dictionary&lt;string, object&gt;, List&lt;object&gt;, long/double, string, bool or null.</summary>
+        public static object Deserialize(TextReader reader)
+        {
+            return JsonText.Parse(reader.ReadToEnd());
+        }
+
+        public static string Serialize(object obj)
+        {
+            return JsonText.Write(obj);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Stand-in for Prime31's Android local notification settings (Prime31.AndroidNotificationConfiguration):
+// a plain holder of the values a notification would be scheduled with.
+namespace Prime31
+{
+    public class AndroidNotificationConfiguration
+    {
+        public long secondsFromNow;
+        public string title;
+        public string subtitle;
+        public string tickerText;
+        public string groupKey;
+        public string extraData;
+        public string smallIcon;
+        public string largeIcon;
+        public string banner;
+
+        public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
+        {
+            this.secondsFromNow = secondsFromNow;
+            this.title = title;
+            this.subtitle = subtitle;
+            this.tickerText = tickerText;
+        }
+    }
+}

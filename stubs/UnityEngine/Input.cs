@@ -1,0 +1,123 @@
+// Stand-in for UnityEngine.Input, Touch, TouchPhase, KeyCode and Screen. Input reads
+// UnityEngine.StandIn.InputState, empty unless a test fills it: no touch, mouse or key.
+// The screen is a fixed 1920x1080 landscape one.
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		public static int touchCount
+		{
+			get { return InputState.Touches.Count; }
+		}
+
+		public static Touch[] touches
+		{
+			get { return InputState.Touches.ToArray(); }
+		}
+
+		public static Touch GetTouch(int index)
+		{
+			return InputState.Touches[index];
+		}
+
+		public static bool touchSupported
+		{
+			get { return true; }
+		}
+
+		public static bool touchPressureSupported
+		{
+			get { return false; }
+		}
+
+		public static bool multiTouchEnabled { get; set; } = true;
+
+		public static Vector3 mousePosition
+		{
+			get { return InputState.MousePosition; }
+		}
+
+		public static bool GetMouseButton(int button)
+		{
+			return InputState.MouseButtons.Contains(button);
+		}
+
+		public static bool GetMouseButtonDown(int button)
+		{
+			return InputState.MouseButtonsDown.Contains(button);
+		}
+
+		public static bool GetMouseButtonUp(int button)
+		{
+			return InputState.MouseButtonsUp.Contains(button);
+		}
+
+		public static bool GetKey(KeyCode key)
+		{
+			return InputState.Keys.Contains(key);
+		}
+
+		public static bool GetKeyDown(KeyCode key)
+		{
+			return InputState.KeysDown.Contains(key);
+		}
+
+		public static bool GetKeyUp(KeyCode key)
+		{
+			return InputState.KeysUp.Contains(key);
+		}
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+		public int tapCount { get; set; }
+		public float pressure { get; set; }
+		public float maximumPossiblePressure { get; set; }
+	}
+
+	public enum TouchPhase
+	{
+		Began,
+		Moved,
+		Stationary,
+		Ended,
+		Canceled
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Return = 13,
+		Escape = 27,
+		Space = 32
+	}
+
+	public static class Screen
+	{
+		public static int width
+		{
+			get { return 1920; }
+		}
+
+		public static int height
+		{
+			get { return 1080; }
+		}
+
+		public static float dpi
+		{
+			get { return 320f; }
+		}
+
+		public static bool fullScreen { get; set; } = true;
+
+		public static int sleepTimeout { get; set; }
+	}
+}

@@ -1,0 +1,409 @@
+// Stand-in for UnityEngine.Transform: the hierarchy (parent, ordered children, Find by path) and
+// local/world position, rotation and scale composed through the parent chain.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public partial class Transform : Component, IEnumerable
+	{
+		internal Transform _parent;
+		internal List<Transform> _children = new List<Transform>();
+		internal Vector3 _localPosition = new Vector3(0f, 0f, 0f);
+		internal Quaternion _localRotation = Quaternion.identity;
+		internal Vector3 _localScale = new Vector3(1f, 1f, 1f);
+
+		internal Transform()
+		{
+		}
+
+		// ---- hierarchy ----
+
+		public Transform parent
+		{
+			get { return _parent; }
+			set { SetParent(value, true); }
+		}
+
+		public Transform root
+		{
+			get
+			{
+				Transform t = this;
+				while (t._parent != null)
+					t = t._parent;
+				return t;
+			}
+		}
+
+		public int childCount
+		{
+			get { return _children.Count; }
+		}
+
+		public Transform GetChild(int index)
+		{
+			if (index < 0 || index >= _children.Count)
+				throw new UnityException("Transform child out of bounds");
+			return _children[index];
+		}
+
+		public void SetParent(Transform p)
+		{
+			SetParent(p, true);
+		}
+
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (worldPositionStays)
+			{
+				Vector3 worldPosition = position;
+				Quaternion worldRotation = rotation;
+				Vector3 worldScale = lossyScale;
+				SetParentInternal(p);
+				_localPosition = p == null ? worldPosition : p.InverseTransformPoint(worldPosition);
+				_localRotation = p == null ? worldRotation : Quaternion.Inverse(p.rotation) * worldRotation;
+				Vector3 parentScale = p == null ? new Vector3(1f, 1f, 1f) : p.lossyScale;
+				_localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
+			}
+			else
+			{
+				SetParentInternal(p);
+			}
+			GameObject.RefreshActivation(gameObject);
+		}
+
+		internal void SetParentInternal(Transform p)
+		{
+			for (Transform t = p; t != null; t = t._parent)
+			{
+				if (t == this)
+					return;
+			}
+			if (_parent != null)
+				_parent._children.Remove(this);
+			_parent = p;
+			if (p != null)
+				p._children.Add(this);
+		}
+
+		public bool IsChildOf(Transform p)
+		{
+			for (Transform t = this; t != null; t = t._parent)
+			{
+				if (t == p)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>Finds a descendant by name, or by a path of names separated by '/'.</summary>
+		public Transform Find(string n)
+		{
+			Transform current = this;
+			foreach (string part in n.Split('/'))
+			{
+				if (part.Length == 0)
+					continue;
+				Transform next = null;
+				foreach (var child in current._children)
+				{
+					if (child.gameObject._name == part)
+					{
+						next = child;
+						break;
+					}
+				}
+				if (next == null)
+					return null;
+				current = next;
+			}
+			return current;
+		}
+
+		public int GetSiblingIndex()
+		{
+			return _parent == null ? 0 : _parent._children.IndexOf(this);
+		}
+
+		public void SetSiblingIndex(int index)
+		{
+			if (_parent == null)
+				return;
+			_parent._children.Remove(this);
+			_parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
+		}
+
+		public void SetAsFirstSibling()
+		{
+			SetSiblingIndex(0);
+		}
+
+		public void SetAsLastSibling()
+		{
+			SetSiblingIndex(int.MaxValue);
+		}
+
+		public void DetachChildren()
+		{
+			foreach (var child in _children.ToArray())
+				child.SetParent(null, true);
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			for (int i = 0; i < _children.Count; i++)
+				yield return _children[i];
+		}
+
+		// ---- local values ----
+
+		public Vector3 localPosition
+		{
+			get { return _localPosition; }
+			set { _localPosition = value; }
+		}
+
+		public Quaternion localRotation
+		{
+			get { return _localRotation; }
+			set { _localRotation = value; }
+		}
+
+		public Vector3 localScale
+		{
+			get { return _localScale; }
+			set { _localScale = value; }
+		}
+
+		public Vector3 localEulerAngles
+		{
+			get { return _localRotation.eulerAngles; }
+			set { _localRotation = Quaternion.Euler(value); }
+		}
+
+		// ---- world values ----
+
+		public Vector3 position
+		{
+			get { return _parent == null ? _localPosition : _parent.TransformPoint(_localPosition); }
+			set { _localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
+		}
+
+		public Quaternion rotation
+		{
+			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
+			set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles
+		{
+			get { return rotation.eulerAngles; }
+			set { rotation = Quaternion.Euler(value); }
+		}
+
+		/// <summary>The scale in world space (the product of the scales up the chain; rotation ignored).</summary>
+		public Vector3 lossyScale
+		{
+			get { return _parent == null ? _localScale : Scale(_parent.lossyScale, _localScale); }
+		}
+
+		public Vector3 right
+		{
+			get { return rotation * new Vector3(1f, 0f, 0f); }
+		}
+
+		public Vector3 up
+		{
+			get { return rotation * new Vector3(0f, 1f, 0f); }
+		}
+
+		public Vector3 forward
+		{
+			get { return rotation * new Vector3(0f, 0f, 1f); }
+		}
+
+		public Vector3 TransformPoint(Vector3 p)
+		{
+			Vector3 inParent = _localPosition + _localRotation * Scale(_localScale, p);
+			return _parent == null ? inParent : _parent.TransformPoint(inParent);
+		}
+
+		public Vector3 TransformPoint(float x, float y, float z)
+		{
+			return TransformPoint(new Vector3(x, y, z));
+		}
+
+		public Vector3 InverseTransformPoint(Vector3 p)
+		{
+			Vector3 inParent = _parent == null ? p : _parent.InverseTransformPoint(p);
+			Vector3 unrotated = Quaternion.Inverse(_localRotation) * (inParent - _localPosition);
+			return new Vector3(Divide(unrotated.x, _localScale.x), Divide(unrotated.y, _localScale.y), Divide(unrotated.z, _localScale.z));
+		}
+
+		public Vector3 InverseTransformPoint(float x, float y, float z)
+		{
+			return InverseTransformPoint(new Vector3(x, y, z));
+		}
+
+		public Vector3 TransformDirection(Vector3 direction)
+		{
+			return rotation * direction;
+		}
+
+		public Vector3 InverseTransformDirection(Vector3 direction)
+		{
+			return Quaternion.Inverse(rotation) * direction;
+		}
+
+		public void Translate(Vector3 translation)
+		{
+			position = position + TransformDirection(translation);
+		}
+
+		public void Translate(float x, float y, float z)
+		{
+			Translate(new Vector3(x, y, z));
+		}
+
+		public void Rotate(Vector3 eulers)
+		{
+			_localRotation = _localRotation * Quaternion.Euler(eulers);
+		}
+
+		public void Rotate(float xAngle, float yAngle, float zAngle)
+		{
+			Rotate(new Vector3(xAngle, yAngle, zAngle));
+		}
+
+		// ---- engine internals ----
+
+		private static Vector3 Scale(Vector3 a, Vector3 b)
+		{
+			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+		}
+
+		private static float Divide(float a, float b)
+		{
+			return b == 0f ? 0f : a / b;
+		}
+
+		/// <summary>Copies the local values (and RectTransform values) onto another transform.</summary>
+		internal virtual void CopyLocalTo(Transform other)
+		{
+			other._localPosition = _localPosition;
+			other._localRotation = _localRotation;
+			other._localScale = _localScale;
+		}
+
+		/// <summary>Puts another transform (a RectTransform) in this one's place on its GameObject.</summary>
+		internal void ReplaceWith(Transform other)
+		{
+			GameObject go = gameObject;
+			CopyLocalTo(other);
+			other._gameObject = go;
+			other._parent = _parent;
+			if (_parent != null)
+				_parent._children[_parent._children.IndexOf(this)] = other;
+			other._children = _children;
+			foreach (var child in _children)
+				child._parent = other;
+			_children = new List<Transform>();
+			_parent = null;
+			go._components[0] = other;
+			_destroyed = true;
+		}
+	}
+
+	public sealed class RectTransform : Transform
+	{
+		private Vector2 _sizeDelta = new Vector2(100f, 100f);
+		private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+		private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+		private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+
+		internal RectTransform()
+		{
+		}
+
+		public Vector2 anchoredPosition
+		{
+			get { return new Vector2(_localPosition.x, _localPosition.y); }
+			set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
+		}
+
+		public Vector2 sizeDelta
+		{
+			get { return _sizeDelta; }
+			set { _sizeDelta = value; }
+		}
+
+		public Vector2 pivot
+		{
+			get { return _pivot; }
+			set { _pivot = value; }
+		}
+
+		public Vector2 anchorMin
+		{
+			get { return _anchorMin; }
+			set { _anchorMin = value; }
+		}
+
+		public Vector2 anchorMax
+		{
+			get { return _anchorMax; }
+			set { _anchorMax = value; }
+		}
+
+		public Vector2 offsetMin
+		{
+			get { return anchoredPosition - new Vector2(_sizeDelta.x * _pivot.x, _sizeDelta.y * _pivot.y); }
+			set
+			{
+				Vector2 offset = value - offsetMin;
+				_sizeDelta = _sizeDelta - offset;
+				anchoredPosition = anchoredPosition + new Vector2(offset.x * (1f - _pivot.x), offset.y * (1f - _pivot.y));
+			}
+		}
+
+		public Vector2 offsetMax
+		{
+			get { return anchoredPosition + new Vector2(_sizeDelta.x * (1f - _pivot.x), _sizeDelta.y * (1f - _pivot.y)); }
+			set
+			{
+				Vector2 offset = value - offsetMax;
+				_sizeDelta = _sizeDelta + offset;
+				anchoredPosition = anchoredPosition + new Vector2(offset.x * _pivot.x, offset.y * _pivot.y);
+			}
+		}
+
+		/// <summary>The rectangle in local space: the size delta plus the anchored share of the parent's rect, around the pivot.</summary>
+		public Rect rect
+		{
+			get
+			{
+				Vector2 size = _sizeDelta;
+				if (_parent is RectTransform parentRect)
+				{
+					Rect p = parentRect.rect;
+					size = new Vector2(size.x + (_anchorMax.x - _anchorMin.x) * p.width, size.y + (_anchorMax.y - _anchorMin.y) * p.height);
+				}
+				return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+			}
+		}
+
+		internal override void CopyLocalTo(Transform other)
+		{
+			base.CopyLocalTo(other);
+			if (other is RectTransform r)
+			{
+				r._sizeDelta = _sizeDelta;
+				r._pivot = _pivot;
+				r._anchorMin = _anchorMin;
+				r._anchorMax = _anchorMax;
+			}
+		}
+	}
+}
