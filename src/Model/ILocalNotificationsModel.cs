@@ -21,7 +21,7 @@ namespace Velterel.Model
         int AppEnteredTimes { get; set; }
         int FirstOfferFireDay { get; }
         int SecondOfferFireDay { get; }
-        bool AppWasRated { get; }
+        bool AppWasRated { get; set; }
         bool AreNotificationsActive { get; }
         bool NeedToSetOfferNotifications { get; }
     }

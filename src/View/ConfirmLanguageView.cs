@@ -7,7 +7,7 @@ using Velterel.View.Components;
 using Velterel.View.Utils;
 using DG.Tweening;
 using Velterel.View.ConfirmLanguage;
-using Velterel.Controller.ScreensEventPayloads;
+using static Velterel.Controller.ScreensEventPayloads;
 using Velterel.Model;
 
 namespace Velterel.View

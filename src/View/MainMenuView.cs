@@ -1,4 +1,3 @@
-using Velterel.Bridge;
 using Velterel.Controller;
 using Velterel.CrossPromo;
 using Velterel.Model;

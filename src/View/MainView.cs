@@ -1,7 +1,7 @@
 using strange.extensions.mediation.impl;
 using UnityEngine;
 using System.Collections;
-using Velterel.Utils;
+using Velterel.View.Utils;
 using Velterel.Constants;
 using Velterel.View.Components;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes;

@@ -1,7 +1,6 @@
 using System;
-using strange.extensions.signal.impl;
 using Velterel.Constants;
-using Velterel.Controller.ScreensEventPayloads;
+using static Velterel.Controller.ScreensEventPayloads;
 using UnityEngine;
 using Velterel.Service;
 using Velterel.View.OptionsSubviews;

@@ -20,6 +20,15 @@ namespace strange.extensions.context.impl
         private static readonly List<EventView> _waitingViews = new List<EventView>();
         private readonly MonoBehaviour _contextView;
 
+        static MVCSContext()
+        {
+            UnityEngine.StandIn.Engine.Resetting += () =>
+            {
+                _firstContext = null;
+                _waitingViews.Clear();
+            };
+        }
+
         public MVCSContext(MonoBehaviour view)
         {
             _contextView = view;
@@ -128,6 +137,7 @@ namespace strange.extensions.context.impl
     /// context in theirs).</summary>
     public class ContextView : MonoBehaviour
     {
+        [field: NonSerialized]
         public MVCSContext context { get; set; }
     }
 }

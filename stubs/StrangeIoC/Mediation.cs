@@ -48,12 +48,16 @@ namespace strange.extensions.mediation.impl
     /// <summary>A view with its own local dispatcher, heard by its mediator.</summary>
     public class EventView : MonoBehaviour
     {
+        // Not copied by Instantiate, as Unity's serializer would not copy them: a copy registers anew.
         [Inject]
+        [field: NonSerialized]
         public IEventDispatcher dispatcher { get; set; }
 
+        [field: NonSerialized]
         internal MVCSContext RegisteredContext { get; set; }
 
-        internal List<EventMediator> Mediators { get; } = new List<EventMediator>();
+        [field: NonSerialized]
+        internal List<EventMediator> Mediators { get; private set; } = new List<EventMediator>();
 
         protected virtual void Awake()
         {
@@ -98,6 +102,7 @@ namespace strange.extensions.mediation.impl
     {
         /// <summary>The context dispatcher.</summary>
         [Inject(ContextKeys.CONTEXT_DISPATCHER)]
+        [field: NonSerialized]
         public IEventDispatcher dispatcher { get; set; }
 
         /// <summary>Called once the mediator is injected with its view.</summary>

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Bounds: an axis-aligned box given by its centre and half size.
-using System;
-
 namespace UnityEngine
 {
 	public struct Bounds
@@ -51,51 +49,6 @@ namespace UnityEngine
 			Vector3 otherLo = bounds.min;
 			Vector3 otherHi = bounds.max;
 			return lo.x <= otherHi.x && hi.x >= otherLo.x && lo.y <= otherHi.y && hi.y >= otherLo.y && lo.z <= otherHi.z && hi.z >= otherLo.z;
-		}
-
-		/// <summary>Slab test; distance along the ray to the first point inside the box.</summary>
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			double tMin = double.NegativeInfinity;
-			double tMax = double.PositiveInfinity;
-			Vector3 lo = min;
-			Vector3 hi = max;
-			for (int i = 0; i < 3; i++)
-			{
-				double o = ray.origin[i];
-				double d = ray.direction[i];
-				if (Math.Abs(d) < 1e-12)
-				{
-					if (o < lo[i] || o > hi[i])
-					{
-						distance = 0f;
-						return false;
-					}
-					continue;
-				}
-				double t1 = (lo[i] - o) / d;
-				double t2 = (hi[i] - o) / d;
-				if (t1 > t2)
-				{
-					double t = t1;
-					t1 = t2;
-					t2 = t;
-				}
-				tMin = Math.Max(tMin, t1);
-				tMax = Math.Min(tMax, t2);
-				if (tMin > tMax)
-				{
-					distance = 0f;
-					return false;
-				}
-			}
-			if (tMax < 0)
-			{
-				distance = 0f;
-				return false;
-			}
-			distance = (float)Math.Max(tMin, 0.0);
-			return true;
 		}
 
 		public override string ToString()

@@ -58,8 +58,11 @@ namespace UnityEngine
 			string line = exception.GetType().Name + ": " + exception.Message;
 			Engine.Log.Add(line);
 			Console.WriteLine(line);
-			if (exception.StackTrace != null)
-				Console.WriteLine(exception.StackTrace);
+			foreach (string frame in (exception.StackTrace ?? "").Split('\n'))
+			{
+				if (frame.Length > 0 && !frame.Contains("System.Reflection") && !frame.Contains("InvokeStub_") && !frame.Contains("UnityEngine.StandIn"))
+					Console.WriteLine(frame.TrimEnd('\r'));
+			}
 		}
 
 		public static void LogException(Exception exception, Object context)

@@ -69,25 +69,8 @@ namespace UnityEngine.StandIn
 			Resetting?.Invoke();
 		}
 
-		/// <summary>For other stand-ins: called once per frame after the Update messages.</summary>
-		internal static event Action Updated;
-
 		/// <summary>For other stand-ins: called by Reset to clear their static state.</summary>
 		internal static event Action Resetting;
-
-		internal static void RaiseUpdated()
-		{
-			if (Updated == null)
-				return;
-			try
-			{
-				Updated();
-			}
-			catch (Exception e)
-			{
-				Debug.LogException(e);
-			}
-		}
 	}
 
 	/// <summary>Input a test may set; the Input class reads it. Empty by default: no touch, mouse or key.</summary>
@@ -129,7 +112,7 @@ namespace UnityEngine.StandIn
 	}
 
 	/// <summary>The loop's bookkeeping: live GameObjects, coroutines, Invoke calls and queued destroys.</summary>
-	internal static class Scheduler
+	internal static partial class Scheduler
 	{
 		private const double Epsilon = 1e-5;
 
@@ -287,9 +270,9 @@ namespace UnityEngine.StandIn
 					break;
 			}
 
+			SendMouseEvents();
 			Broadcast("FixedUpdate");
 			Broadcast("Update");
-			Engine.RaiseUpdated();
 			RunInvokes();
 			ResumeCoroutines(false);
 			Broadcast("LateUpdate");
@@ -297,6 +280,9 @@ namespace UnityEngine.StandIn
 			RunDestroys();
 			InputState.EndFrame();
 		}
+
+		/// <summary>OnMouseDown for a press a test set in InputState (MouseEvents.cs).</summary>
+		static partial void SendMouseEvents();
 
 		private static void RunInvokes()
 		{
@@ -317,15 +303,20 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		/// <summary>Destroys what is due, including what OnDestroy messages queue meanwhile.</summary>
 		private static void RunDestroys()
 		{
-			foreach (var d in s_destroys.ToArray())
+			for (int round = 0; round < 10; round++)
 			{
-				if (Time.s_time + Epsilon < d.At)
-					continue;
-				s_destroys.Remove(d);
-				if (!d.Target._destroyed)
-					d.Target.DestroyInternal();
+				var due = s_destroys.FindAll(d => Time.s_time + Epsilon >= d.At);
+				if (due.Count == 0)
+					return;
+				foreach (var d in due)
+				{
+					s_destroys.Remove(d);
+					if (!d.Target._destroyed)
+						d.Target.DestroyInternal();
+				}
 			}
 		}
 
@@ -404,6 +395,11 @@ namespace UnityEngine.StandIn
 					if (co._stack.Count == 0)
 					{
 						Finish(co);
+						foreach (var waiting in s_coroutines.ToArray())
+						{
+							if (waiting._waitingFor == co && !waiting._done)
+								Advance(waiting);
+						}
 						return;
 					}
 					continue;
@@ -416,6 +412,8 @@ namespace UnityEngine.StandIn
 					co._resumeAt = Time.s_time + wait._seconds;
 					return;
 				}
+				if (yielded is Coroutine inner && inner._done)
+					continue;
 				if (yielded is CustomYieldInstruction || yielded is YieldInstruction || yielded == null)
 					return;
 				if (yielded is IEnumerator nested)

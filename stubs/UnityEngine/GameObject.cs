@@ -102,6 +102,8 @@ namespace UnityEngine
 				root._activeState = now;
 				foreach (var c in root._components.ToArray())
 				{
+					if (root._activeState != now || root._destroyed)
+						break;
 					if (!(c is MonoBehaviour mb) || mb._destroyed)
 						continue;
 					if (now)

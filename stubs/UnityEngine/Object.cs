@@ -190,6 +190,7 @@ namespace UnityEngine
 					CopyFields(src, pair.Value, map, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
 			}
 
+			Scheduler.RegisterTree(cloneGo);
 			Transform t = cloneGo.transform;
 			if (placement != null)
 			{
@@ -202,7 +203,6 @@ namespace UnityEngine
 			{
 				t.SetParent(parent, worldSpace);
 			}
-			Scheduler.RegisterTree(cloneGo);
 			GameObject.RefreshActivation(cloneGo);
 
 			if (original is Component comp)
@@ -251,9 +251,12 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Copies the serialized state of a component: for the project's classes the fields the engine
-		/// would serialize (public or [SerializeField], not [NonSerialized]); for stand-in classes every
-		/// field not marked [NonSerialized]. References into the copied tree are remapped to the copy.
+		/// Copies the serialized state of a component. For the project's classes: the fields the engine
+		/// serializes (public or [SerializeField], not [NonSerialized], not readonly). For stand-in classes:
+		/// every field not marked [NonSerialized]. Values copied: primitives, strings, enums, structs,
+		/// engine objects (a reference into the copied tree points to the copy), arrays and lists (new
+		/// ones, items copied the same way) and [Serializable] classes of the project (new ones). Other
+		/// values (delegates, events, dictionaries, services) are not copied: the copy keeps its own.
 		/// </summary>
 		private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, Dictionary<object, object> seen)
 		{
@@ -261,27 +264,30 @@ namespace UnityEngine
 			{
 				if (type == typeof(MonoBehaviour))
 					continue;
-				bool standIn = type.Assembly == typeof(Object).Assembly;
-				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsNotSerialized || f.IsInitOnly && !standIn)
-						continue;
-					if (!standIn && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
-						continue;
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType))
-						continue;
-					object value = f.GetValue(src);
-					if (TryCopyValue(value, standIn, map, seen, out object copied))
-						f.SetValue(dst, copied);
-				}
+				CopyDeclaredFields(type, src, dst, map, seen);
 			}
 		}
 
-		private static bool TryCopyValue(object value, bool standIn, Dictionary<Object, Object> map, Dictionary<object, object> seen, out object copied)
+		private static void CopyDeclaredFields(Type type, object src, object dst, Dictionary<Object, Object> map, Dictionary<object, object> seen)
+		{
+			bool standIn = type.Assembly == typeof(Object).Assembly;
+			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsNotSerialized)
+					continue;
+				if (!standIn && (f.IsInitOnly || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
+					continue;
+				if (TryCopyValue(f.GetValue(src), map, seen, out object copied))
+					f.SetValue(dst, copied);
+			}
+		}
+
+		private static bool TryCopyValue(object value, Dictionary<Object, Object> map, Dictionary<object, object> seen, out object copied)
 		{
 			copied = value;
-			if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum)
+			if (value == null || value is string)
 				return true;
+			Type type = value.GetType();
 			if (value is Object o)
 			{
 				if (map.TryGetValue(o, out Object mapped))
@@ -290,24 +296,22 @@ namespace UnityEngine
 			}
 			if (value is Delegate)
 				return false;
-			if (value.GetType().IsValueType)
+			if (type.IsValueType)
 				return true;
 			if (seen.TryGetValue(value, out object already))
 			{
 				copied = already;
 				return true;
 			}
-			Type type = value.GetType();
 			if (value is Array array)
 			{
-				Type element = type.GetElementType();
-				if (typeof(Delegate).IsAssignableFrom(element) || array.Rank != 1)
+				if (array.Rank != 1)
 					return false;
-				var newArray = Array.CreateInstance(element, array.Length);
+				var newArray = Array.CreateInstance(type.GetElementType(), array.Length);
 				seen[value] = newArray;
 				for (int i = 0; i < array.Length; i++)
 				{
-					if (TryCopyValue(array.GetValue(i), standIn, map, seen, out object item))
+					if (TryCopyValue(array.GetValue(i), map, seen, out object item))
 						newArray.SetValue(item, i);
 				}
 				copied = newArray;
@@ -315,46 +319,26 @@ namespace UnityEngine
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				Type element = type.GetGenericArguments()[0];
-				if (typeof(Delegate).IsAssignableFrom(element))
-					return false;
 				var list = (IList)Activator.CreateInstance(type);
 				seen[value] = list;
 				foreach (var item in (IList)value)
 				{
-					if (TryCopyValue(item, standIn, map, seen, out object itemCopy))
+					if (TryCopyValue(item, map, seen, out object itemCopy))
 						list.Add(itemCopy);
 				}
 				copied = list;
 				return true;
 			}
-			bool serializable = type.IsSerializable && type.Assembly != typeof(object).Assembly;
-			if (serializable || type.Assembly == typeof(Object).Assembly)
+			if (type.IsSerializable && !type.IsAbstract && type.Assembly != typeof(object).Assembly && type.Assembly != typeof(Object).Assembly)
 			{
 				object instance = CreateInstance(type);
 				seen[value] = instance;
-				CopyPlainFields(value, instance, standIn || type.Assembly == typeof(Object).Assembly, map, seen);
+				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+					CopyDeclaredFields(t, value, instance, map, seen);
 				copied = instance;
 				return true;
 			}
-			// Not serialized by the engine: stand-ins share it, project classes keep their own initial value.
-			return standIn;
-		}
-
-		private static void CopyPlainFields(object src, object dst, bool standIn, Dictionary<Object, Object> map, Dictionary<object, object> seen)
-		{
-			for (Type type = src.GetType(); type != null && type != typeof(object); type = type.BaseType)
-			{
-				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
-						continue;
-					if (!standIn && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)
-						continue;
-					if (TryCopyValue(f.GetValue(src), standIn, map, seen, out object copied))
-						f.SetValue(dst, copied);
-				}
-			}
+			return false;
 		}
 	}
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Velterel.Constants;
-using Velterel.Constants.ItemTypes;
 using Velterel.View.MainMenuItems;
 using Velterel.View.Utils;
 using Velterel.View.MainMenuConstants;

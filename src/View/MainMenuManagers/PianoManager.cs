@@ -3,7 +3,6 @@ using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;
 using Velterel.View.MainMenuItems;
-using Velterel.Constants.ItemTypes;
 
 namespace Velterel.View.MainMenuManagers
 {

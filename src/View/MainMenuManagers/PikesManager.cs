@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Velterel.Constants;
-using Velterel.Constants.ItemTypes;
 using Velterel.View.Utils;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation;

@@ -488,7 +488,7 @@ namespace Velterel.View.Utils
 			float firstAngle = Mathf.Atan2(first.y, first.x) * Mathf.Rad2Deg;
 			float secondAngle = Mathf.Atan2(second.y, second.x) * Mathf.Rad2Deg;
 			// The shorter way round, so the quarter lies between the two directions.
-			float delta = Mathf.DeltaAngle(firstAngle, secondAngle);
+			float delta = ((secondAngle - firstAngle) % 360f + 540f) % 360f - 180f;
 			AddSector(vertices, triangles, colors, centre, radius, firstAngle, firstAngle + delta, segments, color, false);
 		}
 

@@ -126,15 +126,15 @@ namespace Biz.cylaVik.DragonBones_v_ColoredMeshes
 		}
 
 		/// <summary>
-		/// Takes the corners of each active mesh's bounds up through the transforms to space. Zero
-		/// bounds at the origin when no mesh is shown.
+		/// Takes the corners of each shown mesh's bounds up through the transforms into space (the
+		/// world when null). Zero bounds at the origin when no mesh is shown.
 		/// </summary>
 		private Bounds GetBounds(Transform space)
 		{
 			Bounds? result = null;
 			foreach(MeshFilter filter in Display.UnityTransform.GetComponentsInChildren<MeshFilter>())
 			{
-				if(filter.sharedMesh == null || !filter.gameObject.activeInHierarchy)
+				if(filter.sharedMesh == null)
 				{
 					continue;
 				}
