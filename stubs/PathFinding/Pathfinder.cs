@@ -22,7 +22,8 @@ public struct IntVector2
 }
 
 /// <summary>
-/// A square grid whose side is 2^power cells, large enough for every pixel of a texture of that side.
+/// A square grid whose side is 2^power + 1 cells: every pixel of a texture of side 2^power fits, also
+/// when a caller shifts pixels by one cell to keep a border row and column (TextureDataParser).
 /// </summary>
 public class Terrain
 {
@@ -30,7 +31,7 @@ public class Terrain
 
     public Terrain(int power)
     {
-        Size = 1 << power;
+        Size = (1 << power) + 1;
         _cells = new Cell[Size, Size];
     }
 

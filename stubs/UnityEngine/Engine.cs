@@ -254,20 +254,14 @@ namespace UnityEngine.StandIn
 		{
 			Time.Advance(Engine.FrameTime);
 
-			for (int round = 0; round < 10; round++)
+			// Behaviours made during this pass start with the next frame.
+			foreach (var mb in Behaviours())
 			{
-				bool any = false;
-				foreach (var mb in Behaviours())
+				if (!mb._started && mb._awoken && Runs(mb))
 				{
-					if (!mb._started && mb._awoken && Runs(mb))
-					{
-						mb._started = true;
-						any = true;
-						SendMessage(mb, "Start");
-					}
+					mb._started = true;
+					SendMessage(mb, "Start");
 				}
-				if (!any)
-					break;
 			}
 
 			SendMouseEvents();
