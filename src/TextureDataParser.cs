@@ -89,8 +89,8 @@ public class TextureDataParser {
                             // Single-pixel runs are never stored.
                             groups[index - 1].Add(new Vector3(j - evdftd, k, evdftd));
                             founded = true;
-                            evdftd = 0;
                         }
+                        evdftd = 0;
                     } else {
                         evdftd++;
                     }

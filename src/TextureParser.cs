@@ -25,7 +25,7 @@ public class TextureParser
     /// In degrees of deviation from a straight line, as returned by GetAngle.
     /// </summary>
     private const float minOptimizationAngle = 6f;
-    private const int terrainSize = 9; // [9x9]
+    private const int terrainSize = 9; // grid of 2^9 + 1 cells a side
 
     private const string colorKeyName = "color";
     private const string pixelsDataKeyName = "pixelsData";

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component and UnityEngine.Behaviour: a part attached to a GameObject,
 // with the GameObject's lookups, and the enabled switch that gates a behaviour's messages.
-using System;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -25,17 +24,6 @@ namespace UnityEngine
 			set { _gameObject._name = value; }
 		}
 
-		public string tag
-		{
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return _gameObject.CompareTag(tag);
-		}
-
 		/// <summary>Called by AddComponent after the component is attached, before Awake.</summary>
 		internal virtual void OnAddedByEngine()
 		{
@@ -44,16 +32,6 @@ namespace UnityEngine
 		public T GetComponent<T>()
 		{
 			return _gameObject.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return _gameObject.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return _gameObject.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()
@@ -74,11 +52,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			return _gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return _gameObject.GetComponentInParent<T>();
 		}
 
 		public T[] GetComponentsInParent<T>()

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine's coroutine types: Coroutine (a running routine), YieldInstruction,
-// CustomYieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitUntil and WaitWhile. The frame loop
+// CustomYieldInstruction, WaitForSeconds, and WaitForEndOfFrame. The frame loop
 // (UnityEngine.StandIn.Engine) resumes a routine when what it yielded is over.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -58,36 +57,6 @@ namespace UnityEngine
 
 		public virtual void Reset()
 		{
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		private readonly Func<bool> _predicate;
-
-		public WaitUntil(Func<bool> predicate)
-		{
-			_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return !_predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> _predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return _predicate(); }
 		}
 	}
 }

@@ -55,9 +55,7 @@ namespace UnityEngine
 
 		public static void LogException(Exception exception)
 		{
-			string line = exception.GetType().Name + ": " + exception.Message;
-			Engine.Log.Add(line);
-			Console.WriteLine(line);
+			Write(exception.GetType().Name + ": " + exception.Message);
 			foreach (string frame in (exception.StackTrace ?? "").Split('\n'))
 			{
 				if (frame.Length > 0 && !frame.Contains("System.Reflection") && !frame.Contains("InvokeStub_") && !frame.Contains("UnityEngine.StandIn"))
@@ -77,10 +75,14 @@ namespace UnityEngine
 			return message.ToString();
 		}
 
+		/// <summary>Adds a line to the log and prints it (the game also logs from worker threads).</summary>
 		private static void Write(string line)
 		{
-			Engine.Log.Add(line);
-			Console.WriteLine(line);
+			lock (Engine.Log)
+			{
+				Engine.Log.Add(line);
+				Console.WriteLine(line);
+			}
 		}
 	}
 

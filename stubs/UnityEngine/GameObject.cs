@@ -2,7 +2,6 @@
 // active state (self and in the hierarchy), component lookup and AddComponent running Awake/OnEnable.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -25,12 +24,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, false, true)
 		{
-		}
-
-		public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
-		{
-			foreach (var type in components)
-				AddComponent(type);
 		}
 
 		internal GameObject(string name, bool rectTransform, bool register)
@@ -152,11 +145,8 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (var needed in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-				{
-					if (needed != null && GetComponent(needed) == null)
-						AddComponent(needed);
-				}
+				if (GetComponent(require.m_Type0) == null)
+					AddComponent(require.m_Type0);
 			}
 			var component = (Component)CreateInstance(componentType);
 			component._gameObject = this;
@@ -217,13 +207,6 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type)
-		{
-			var list = new List<Component>();
-			CollectInChildren(this, type, false, list);
-			return list.Count > 0 ? list[0] : null;
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -252,19 +235,6 @@ namespace UnityEngine
 				CollectInChildren(child.gameObject, type, includeInactive, list);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t._parent)
-			{
-				if (!t.gameObject.activeInHierarchy)
-					continue;
-				T found = t.gameObject.GetComponent<T>();
-				if (found != null)
-					return found;
-			}
-			return default(T);
-		}
-
 		public T[] GetComponentsInParent<T>()
 		{
 			var result = new List<T>();
@@ -278,24 +248,9 @@ namespace UnityEngine
 
 		// ---- finding ----
 
-		/// <summary>Finds an active GameObject by name, or by a path from a root when the name holds '/'.</summary>
+		/// <summary>Finds an active GameObject by name.</summary>
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
-			{
-				string path = name.TrimStart('/');
-				int slash = path.IndexOf('/');
-				string rootName = slash < 0 ? path : path.Substring(0, slash);
-				foreach (var go in Scheduler.AllGameObjects())
-				{
-					if (go.transform._parent != null || go._name != rootName)
-						continue;
-					Transform found = slash < 0 ? go.transform : go.transform.Find(path.Substring(slash + 1));
-					if (found != null && found.gameObject.activeInHierarchy)
-						return found.gameObject;
-				}
-				return null;
-			}
 			foreach (var go in Scheduler.AllGameObjects())
 			{
 				if (go._name == name && go.activeInHierarchy)

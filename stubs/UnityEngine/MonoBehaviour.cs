@@ -46,11 +46,6 @@ namespace UnityEngine
 			Scheduler.StopCoroutines(this, c => ReferenceEquals(c, routine));
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			Scheduler.StopCoroutines(this, c => c._methodName == methodName);
-		}
-
 		public void StopAllCoroutines()
 		{
 			Scheduler.StopCoroutines(this);
@@ -59,31 +54,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			Scheduler.AddInvoke(this, methodName, time);
-		}
-
-		public void CancelInvoke()
-		{
-			Scheduler.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Scheduler.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Scheduler.IsInvoking(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Scheduler.IsInvoking(this, null);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

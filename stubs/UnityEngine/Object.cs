@@ -15,18 +15,12 @@ namespace UnityEngine
 
 		internal string _name = "";
 		internal bool _destroyed;
-		internal bool _destroyQueued;
 		internal int _instanceId = s_nextId++;
 
 		public virtual string name
 		{
 			get { return _name; }
 			set { _name = value; }
-		}
-
-		public int GetInstanceID()
-		{
-			return _instanceId;
 		}
 
 		public override string ToString()
@@ -84,13 +78,6 @@ namespace UnityEngine
 			Scheduler.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (IsNull(obj))
-				return;
-			Scheduler.DestroyNow(obj);
-		}
-
 		/// <summary>Marks the object gone; GameObject and Component override it to tear down.</summary>
 		internal virtual void DestroyInternal()
 		{
@@ -118,54 +105,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
 		// ---- instantiation ----
 
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			return (T)Clone(original, null, false, null);
+			return (T)Clone(original);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Clone(original, parent, false, null);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-		{
-			return (T)Clone(original, parent, instantiateInWorldSpace, null);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Clone(original, null, false, Tuple.Create(position, rotation));
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Clone(original, parent, false, Tuple.Create(position, rotation));
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Clone(original, null, false, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Clone(original, parent, false, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Clone(original, null, false, Tuple.Create(position, rotation));
-		}
-
-		private static Object Clone(Object original, Transform parent, bool worldSpace, Tuple<Vector3, Quaternion> placement)
+		private static Object Clone(Object original)
 		{
 			if (IsNull(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -174,7 +121,6 @@ namespace UnityEngine
 			{
 				var copy = (Object)original.MemberwiseClone();
 				copy._destroyed = false;
-				copy._destroyQueued = false;
 				copy._instanceId = s_nextId++;
 				copy._name = original._name + "(Clone)";
 				return copy;
@@ -191,18 +137,6 @@ namespace UnityEngine
 			}
 
 			Scheduler.RegisterTree(cloneGo);
-			Transform t = cloneGo.transform;
-			if (placement != null)
-			{
-				if (parent != null)
-					t.SetParentInternal(parent);
-				t.position = placement.Item1;
-				t.rotation = placement.Item2;
-			}
-			else if (parent != null)
-			{
-				t.SetParent(parent, worldSpace);
-			}
 			GameObject.RefreshActivation(cloneGo);
 
 			if (original is Component comp)

@@ -26,17 +26,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t._parent != null)
-					t = t._parent;
-				return t;
-			}
-		}
-
 		public int childCount
 		{
 			get { return _children.Count; }
@@ -44,8 +33,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
-			if (index < 0 || index >= _children.Count)
-				throw new UnityException("Transform child out of bounds");
 			return _children[index];
 		}
 
@@ -86,16 +73,6 @@ namespace UnityEngine
 			_parent = p;
 			if (p != null)
 				p._children.Add(this);
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t._parent)
-			{
-				if (t == p)
-					return true;
-			}
-			return false;
 		}
 
 		/// <summary>Finds a descendant by name, or by a path of names separated by '/'.</summary>
@@ -143,12 +120,6 @@ namespace UnityEngine
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (var child in _children.ToArray())
-				child.SetParent(null, true);
 		}
 
 		public IEnumerator GetEnumerator()
@@ -209,30 +180,10 @@ namespace UnityEngine
 			get { return _parent == null ? _localScale : Scale(_parent.lossyScale, _localScale); }
 		}
 
-		public Vector3 right
-		{
-			get { return rotation * new Vector3(1f, 0f, 0f); }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * new Vector3(0f, 1f, 0f); }
-		}
-
-		public Vector3 forward
-		{
-			get { return rotation * new Vector3(0f, 0f, 1f); }
-		}
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			Vector3 inParent = _localPosition + _localRotation * Scale(_localScale, p);
 			return _parent == null ? inParent : _parent.TransformPoint(inParent);
-		}
-
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -242,24 +193,9 @@ namespace UnityEngine
 			return new Vector3(Divide(unrotated.x, _localScale.x), Divide(unrotated.y, _localScale.y), Divide(unrotated.z, _localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
 		public void Translate(Vector3 translation)
 		{
-			position = position + TransformDirection(translation);
+			position = position + rotation * translation;
 		}
 
 		public void Translate(float x, float y, float z)
@@ -267,14 +203,9 @@ namespace UnityEngine
 			Translate(new Vector3(x, y, z));
 		}
 
-		public void Rotate(Vector3 eulers)
-		{
-			_localRotation = _localRotation * Quaternion.Euler(eulers);
-		}
-
 		public void Rotate(float xAngle, float yAngle, float zAngle)
 		{
-			Rotate(new Vector3(xAngle, yAngle, zAngle));
+			_localRotation = _localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 		}
 
 		// ---- engine internals ----
@@ -320,17 +251,9 @@ namespace UnityEngine
 	{
 		private Vector2 _sizeDelta = new Vector2(100f, 100f);
 		private Vector2 _pivot = new Vector2(0.5f, 0.5f);
-		private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
-		private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
 
 		internal RectTransform()
 		{
-		}
-
-		public Vector2 anchoredPosition
-		{
-			get { return new Vector2(_localPosition.x, _localPosition.y); }
-			set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
 		}
 
 		public Vector2 sizeDelta
@@ -345,53 +268,40 @@ namespace UnityEngine
 			set { _pivot = value; }
 		}
 
-		public Vector2 anchorMin
-		{
-			get { return _anchorMin; }
-			set { _anchorMin = value; }
-		}
-
-		public Vector2 anchorMax
-		{
-			get { return _anchorMax; }
-			set { _anchorMax = value; }
-		}
-
+		/// <summary>The lower left corner relative to the anchor (the anchored position is the local x, y).</summary>
 		public Vector2 offsetMin
 		{
-			get { return anchoredPosition - new Vector2(_sizeDelta.x * _pivot.x, _sizeDelta.y * _pivot.y); }
+			get { return AnchoredPosition - new Vector2(_sizeDelta.x * _pivot.x, _sizeDelta.y * _pivot.y); }
 			set
 			{
 				Vector2 offset = value - offsetMin;
 				_sizeDelta = _sizeDelta - offset;
-				anchoredPosition = anchoredPosition + new Vector2(offset.x * (1f - _pivot.x), offset.y * (1f - _pivot.y));
+				AnchoredPosition = AnchoredPosition + new Vector2(offset.x * (1f - _pivot.x), offset.y * (1f - _pivot.y));
 			}
 		}
 
+		/// <summary>The upper right corner relative to the anchor.</summary>
 		public Vector2 offsetMax
 		{
-			get { return anchoredPosition + new Vector2(_sizeDelta.x * (1f - _pivot.x), _sizeDelta.y * (1f - _pivot.y)); }
+			get { return AnchoredPosition + new Vector2(_sizeDelta.x * (1f - _pivot.x), _sizeDelta.y * (1f - _pivot.y)); }
 			set
 			{
 				Vector2 offset = value - offsetMax;
 				_sizeDelta = _sizeDelta + offset;
-				anchoredPosition = anchoredPosition + new Vector2(offset.x * _pivot.x, offset.y * _pivot.y);
+				AnchoredPosition = AnchoredPosition + new Vector2(offset.x * _pivot.x, offset.y * _pivot.y);
 			}
 		}
 
-		/// <summary>The rectangle in local space: the size delta plus the anchored share of the parent's rect, around the pivot.</summary>
+		/// <summary>The rectangle in local space: the size delta around the pivot.</summary>
 		public Rect rect
 		{
-			get
-			{
-				Vector2 size = _sizeDelta;
-				if (_parent is RectTransform parentRect)
-				{
-					Rect p = parentRect.rect;
-					size = new Vector2(size.x + (_anchorMax.x - _anchorMin.x) * p.width, size.y + (_anchorMax.y - _anchorMin.y) * p.height);
-				}
-				return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
-			}
+			get { return new Rect(-_pivot.x * _sizeDelta.x, -_pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y); }
+		}
+
+		private Vector2 AnchoredPosition
+		{
+			get { return new Vector2(_localPosition.x, _localPosition.y); }
+			set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
 		}
 
 		internal override void CopyLocalTo(Transform other)
@@ -401,8 +311,6 @@ namespace UnityEngine
 			{
 				r._sizeDelta = _sizeDelta;
 				r._pivot = _pivot;
-				r._anchorMin = _anchorMin;
-				r._anchorMax = _anchorMax;
 			}
 		}
 	}

@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using strange.extensions.context.impl;
+using strange.extensions.context.api;
+using strange.extensions.mediation.impl;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using StandIn.Billing;
 using Velterel;
+using Velterel.Constants;
 using Velterel.Controller;
 using Velterel.CrossPromo;
 using Velterel.Model;
@@ -23,8 +25,34 @@ using Xunit;
 /// </summary>
 public class CommandTests
 {
-	private readonly List<object> _screens = new List<object>();
-	private readonly List<object> _payloads = new List<object>();
+	/// <summary>
+	/// A view that starts before the context, so the context injects it before START and it hears
+	/// every screen event from the first.
+	/// </summary>
+	private class ScreensRecorder : EventView
+	{
+		public readonly List<object> Screens = new List<object>();
+		public readonly List<object> Payloads = new List<object>();
+
+		[Inject(ContextKeys.CONTEXT_DISPATCHER)]
+		public IEventDispatcher ContextDispatcher
+		{
+			get { return _contextDispatcher; }
+			set
+			{
+				_contextDispatcher = value;
+				foreach (ScreensEvent screen in Enum.GetValues(typeof(ScreensEvent)))
+				{
+					value.AddListener(screen, e => { Screens.Add(e.type); Payloads.Add(e.data); });
+				}
+			}
+		}
+
+		private IEventDispatcher _contextDispatcher;
+	}
+
+	private List<object> _screens;
+	private List<object> _payloads;
 	private IEventDispatcher _dispatcher;
 
 	public CommandTests()
@@ -32,12 +60,16 @@ public class CommandTests
 		CoreRig.Fresh();
 	}
 
-	/// <summary>Builds the scene objects as the host does, starts the context and runs MainView's Start.</summary>
+	/// <summary>Builds the scene objects as the host does and runs the first frame: the context starts.</summary>
 	private void Boot(int savedLanguage, int appEnteredTimes, params User[] users)
 	{
 		CoreRig.SaveUsers(users);
 		PlayerPrefs.SetInt("language", savedLanguage);
 		PlayerPrefs.SetInt("app_entered_times", appEnteredTimes);
+
+		var recorder = new GameObject("Recorder").AddComponent<ScreensRecorder>();
+		_screens = recorder.Screens;
+		_payloads = recorder.Payloads;
 
 		var promo = new GameObject("CrossPromoManager");
 		promo.SetActive(false);
@@ -56,12 +88,8 @@ public class CommandTests
 		app.SetActive(true);
 
 		Engine.Step();
-		_dispatcher = MVCSContext.firstContext.dispatcher;
-		foreach (ScreensEvent screen in Enum.GetValues(typeof(ScreensEvent)))
-		{
-			_dispatcher.AddListener(screen, e => { _screens.Add(e.type); _payloads.Add(e.data); });
-		}
 		Engine.Step();
+		_dispatcher = recorder.ContextDispatcher;
 	}
 
 	private static GameObject Child(GameObject parent, string name)
@@ -120,8 +148,7 @@ public class CommandTests
 	public void PremenuEntersTheOnlyUserWhenTheLanguageIsSaved()
 	{
 		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
-		Send(Velterel.View.GameCoverEvent.Finished);
-
+		Send(GameCoverEvent.Finished);
 		Assert.Equal(new object[] { ScreensEvent.MustOpenGameCover, ScreensEvent.MustOpenMainMenu }, _screens);
 		Assert.Equal("Ann", UsersModel.GetUserName());
 		Assert.Equal(1, UsersModel.GetUserTimesAppLaunched());
@@ -132,7 +159,7 @@ public class CommandTests
 	public void PremenuWithNoUserOffersTheUserScreenAndASkipAddsTheDefaultUser()
 	{
 		Boot((int)LocalizationLanguage.French, 1);
-		Send(Velterel.View.GameCoverEvent.Finished);
+		Send(GameCoverEvent.Finished);
 		Assert.Equal(ScreensEvent.MustOpenChooseUser, _screens[1]);
 		Assert.Equal(ChooseUserView.Type.Default, ((ScreensEventPayloads.OpenChooseUser)_payloads[1]).Type);
 
@@ -146,12 +173,12 @@ public class CommandTests
 	public void PremenuWithoutSavedLanguageAsksForOneAndSavesIt()
 	{
 		Boot((int)LocalizationLanguage.None, 1, new User("Ann", 5, 0));
-		Send(Velterel.View.GameCoverEvent.Finished);
+		Send(GameCoverEvent.Finished);
 		Assert.Equal(ScreensEvent.MustOpenConfirmLanguage, _screens[1]);
 
 		Send(ConfirmLanguageEvent.Confirmed, LocalizationLanguage.Spanish);
 		Assert.Equal((int)LocalizationLanguage.Spanish, PlayerPrefs.GetInt("language"));
-		Assert.Same(Velterel.Constants.Config.SpanishAlphabet, Velterel.Constants.Config.Alphabet);
+		Assert.Same(Config.SpanishAlphabet, Config.Alphabet);
 		Assert.Equal(ScreensEvent.MustOpenMainMenu, _screens[2]);
 	}
 
@@ -160,7 +187,7 @@ public class CommandTests
 	public void MinutesAreTrackedAndResetStatsClearsThem()
 	{
 		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
-		Send(Velterel.View.GameCoverEvent.Finished);
+		Send(GameCoverEvent.Finished);
 		Engine.Run(61f);
 		Assert.Equal(1, UsersModel.GetUserMinutesPlayed());
 		Assert.Equal(1, SavedUser(0).MinutesPlayed);
