@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Application: the data folder, a fixed English system language and
-// Android platform, and OpenURL/Quit recorded in the log (Quit also ends Engine.Run).
+// Stand-in for UnityEngine.Application: the data folder, a fixed English system language, the
+// Android platform (the game's target; nothing reads it), not the editor, and OpenURL/Quit recorded
+// in the log (Quit also ends Engine.Run, as the app would end).
 using System.IO;
 using UnityEngine.StandIn;
 
@@ -17,21 +18,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static string temporaryCachePath
-		{
-			get { return persistentDataPath; }
-		}
-
-		public static string dataPath
-		{
-			get { return System.AppContext.BaseDirectory; }
-		}
-
-		public static string streamingAssetsPath
-		{
-			get { return Path.Combine(System.AppContext.BaseDirectory, "StreamingAssets"); }
-		}
-
 		public static SystemLanguage systemLanguage
 		{
 			get { return SystemLanguage.English; }
@@ -47,31 +33,9 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool isMobilePlatform
-		{
-			get { return true; }
-		}
-
 		public static string bundleIdentifier
 		{
 			get { return "com.example.app"; }
-		}
-
-		public static string identifier
-		{
-			get { return bundleIdentifier; }
-		}
-
-		public static string version
-		{
-			get { return "1.0"; }
-		}
-
-		public static int targetFrameRate { get; set; } = -1;
-
-		public static NetworkReachability internetReachability
-		{
-			get { return NetworkReachability.NotReachable; }
 		}
 
 		public static void OpenURL(string url)
@@ -93,25 +57,11 @@ namespace UnityEngine
 		German = 15,
 		Italian = 21,
 		Portuguese = 28,
-		Spanish = 34,
-		Unknown = 42
+		Spanish = 34
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
-	}
-
-	public enum NetworkReachability
-	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
+		Android = 11
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's script attributes: SerializeField, Range, RequireComponent (honoured
-// by AddComponent), ExecuteInEditMode, HideInInspector, Header, Tooltip, PropertyAttribute.
+// Stand-in for UnityEngine's script attributes: SerializeField (Instantiate copies such fields),
+// Range, RequireComponent (AddComponent adds the required component first) and ExecuteInEditMode.
 using System;
 
 namespace UnityEngine
@@ -9,18 +9,8 @@ namespace UnityEngine
 	{
 	}
 
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute
-	{
-	}
-
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class ExecuteInEditMode : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class DisallowMultipleComponent : Attribute
 	{
 	}
 
@@ -28,34 +18,15 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent)
 		{
 			m_Type0 = requiredComponent;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public abstract class PropertyAttribute : Attribute
-	{
-	}
-
-	public sealed class RangeAttribute : PropertyAttribute
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class RangeAttribute : Attribute
 	{
 		public readonly float min;
 		public readonly float max;
@@ -64,26 +35,6 @@ namespace UnityEngine
 		{
 			this.min = min;
 			this.max = max;
-		}
-	}
-
-	public class HeaderAttribute : PropertyAttribute
-	{
-		public readonly string header;
-
-		public HeaderAttribute(string header)
-		{
-			this.header = header;
-		}
-	}
-
-	public class TooltipAttribute : PropertyAttribute
-	{
-		public readonly string tooltip;
-
-		public TooltipAttribute(string tooltip)
-		{
-			this.tooltip = tooltip;
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Debug: log lines go to standard output and into
 // UnityEngine.StandIn.Engine.Log. Warnings and errors carry a "Warning: " / "Error: " prefix;
-// a logged exception reads "<ExceptionType>: <message>".
+// a logged exception reads "<ExceptionType>: <message>" (its stack trace goes to standard output only).
 using System;
 using UnityEngine.StandIn;
 
@@ -13,44 +13,14 @@ namespace UnityEngine
 			Write(Text(message));
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Write(string.Format(format, args));
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write("Warning: " + Text(message));
 		}
 
-		public static void LogWarning(object message, Object context)
-		{
-			LogWarning(message);
-		}
-
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			LogWarning(string.Format(format, args));
-		}
-
 		public static void LogError(object message)
 		{
 			Write("Error: " + Text(message));
-		}
-
-		public static void LogError(object message, Object context)
-		{
-			LogError(message);
-		}
-
-		public static void LogErrorFormat(string format, params object[] args)
-		{
-			LogError(string.Format(format, args));
 		}
 
 		public static void LogException(Exception exception)
@@ -63,16 +33,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static void LogException(Exception exception, Object context)
-		{
-			LogException(exception);
-		}
-
 		private static string Text(object message)
 		{
-			if (message == null)
-				return "Null";
-			return message.ToString();
+			return message == null ? "Null" : message.ToString();
 		}
 
 		/// <summary>Adds a line to the log and prints it (the game also logs from worker threads).</summary>
@@ -83,17 +46,6 @@ namespace UnityEngine
 				Engine.Log.Add(line);
 				Console.WriteLine(line);
 			}
-		}
-	}
-
-	public class UnityException : Exception
-	{
-		public UnityException()
-		{
-		}
-
-		public UnityException(string message) : base(message)
-		{
 		}
 	}
 }

@@ -84,11 +84,8 @@ namespace UnityEngine.StandIn
 		public static readonly HashSet<int> MouseButtonsDown = new HashSet<int>();
 		/// <summary>Mouse buttons released this frame (cleared at the end of each frame).</summary>
 		public static readonly HashSet<int> MouseButtonsUp = new HashSet<int>();
-		public static readonly HashSet<KeyCode> Keys = new HashSet<KeyCode>();
 		/// <summary>Keys pressed this frame (cleared at the end of each frame).</summary>
 		public static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
-		/// <summary>Keys released this frame (cleared at the end of each frame).</summary>
-		public static readonly HashSet<KeyCode> KeysUp = new HashSet<KeyCode>();
 
 		public static void Clear()
 		{
@@ -97,9 +94,7 @@ namespace UnityEngine.StandIn
 			MouseButtons.Clear();
 			MouseButtonsDown.Clear();
 			MouseButtonsUp.Clear();
-			Keys.Clear();
 			KeysDown.Clear();
-			KeysUp.Clear();
 		}
 
 		internal static void EndFrame()
@@ -107,7 +102,6 @@ namespace UnityEngine.StandIn
 			MouseButtonsDown.Clear();
 			MouseButtonsUp.Clear();
 			KeysDown.Clear();
-			KeysUp.Clear();
 		}
 	}
 
@@ -215,7 +209,7 @@ namespace UnityEngine.StandIn
 				return;
 			object result = Invoke(mb, method, args.Length == 0 ? null : args);
 			if (result is IEnumerator routine && name == "Start")
-				StartCoroutine(mb, routine, null);
+				StartCoroutine(mb, routine);
 		}
 
 		private static bool Runs(MonoBehaviour mb)
@@ -321,19 +315,14 @@ namespace UnityEngine.StandIn
 			s_invokes.Add(new PendingInvoke { Owner = owner, Name = name, At = Time.s_time + delay });
 		}
 
-		internal static void CancelInvoke(MonoBehaviour owner, string name)
+		private static void CancelInvoke(MonoBehaviour owner)
 		{
-			s_invokes.RemoveAll(i => i.Owner == (object)owner && (name == null || i.Name == name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return s_invokes.Exists(i => i.Owner == (object)owner && (name == null || i.Name == name));
+			s_invokes.RemoveAll(i => i.Owner == (object)owner);
 		}
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 				throw new NullReferenceException("routine is null");
@@ -342,7 +331,7 @@ namespace UnityEngine.StandIn
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { _owner = owner, _routine = routine, _methodName = methodName };
+			var co = new Coroutine { _owner = owner, _routine = routine };
 			co._stack.Push(routine);
 			s_coroutines.Add(co);
 			Advance(co);
@@ -479,12 +468,6 @@ namespace UnityEngine.StandIn
 			s_destroys.Add(new PendingDestroy { Target = obj, At = Time.s_time + delay });
 		}
 
-		internal static void DestroyNow(Object obj)
-		{
-			s_destroys.RemoveAll(d => ReferenceEquals(d.Target, obj));
-			obj.DestroyInternal();
-		}
-
 		internal static void DestroyGameObject(GameObject go)
 		{
 			if (go._destroyed)
@@ -537,7 +520,7 @@ namespace UnityEngine.StandIn
 		private static void Forget(MonoBehaviour mb)
 		{
 			StopCoroutines(mb);
-			CancelInvoke(mb, null);
+			CancelInvoke(mb);
 		}
 
 		internal static void DestroyComponent(Component c)

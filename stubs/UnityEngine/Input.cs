@@ -12,27 +12,15 @@ namespace UnityEngine
 			get { return InputState.Touches.Count; }
 		}
 
-		public static Touch[] touches
-		{
-			get { return InputState.Touches.ToArray(); }
-		}
-
 		public static Touch GetTouch(int index)
 		{
 			return InputState.Touches[index];
-		}
-
-		public static bool touchSupported
-		{
-			get { return true; }
 		}
 
 		public static bool touchPressureSupported
 		{
 			get { return false; }
 		}
-
-		public static bool multiTouchEnabled { get; set; } = true;
 
 		public static Vector3 mousePosition
 		{
@@ -54,19 +42,9 @@ namespace UnityEngine
 			return InputState.MouseButtonsUp.Contains(button);
 		}
 
-		public static bool GetKey(KeyCode key)
-		{
-			return InputState.Keys.Contains(key);
-		}
-
 		public static bool GetKeyDown(KeyCode key)
 		{
 			return InputState.KeysDown.Contains(key);
-		}
-
-		public static bool GetKeyUp(KeyCode key)
-		{
-			return InputState.KeysUp.Contains(key);
 		}
 	}
 
@@ -74,9 +52,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 		public float pressure { get; set; }
 		public float maximumPossiblePressure { get; set; }
 	}
@@ -92,11 +68,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Return = 13,
-		Escape = 27,
-		Space = 32
+		Escape = 27
 	}
 
 	public static class Screen
@@ -115,9 +87,5 @@ namespace UnityEngine
 		{
 			get { return 320f; }
 		}
-
-		public static bool fullScreen { get; set; } = true;
-
-		public static int sleepTimeout { get; set; }
 	}
 }

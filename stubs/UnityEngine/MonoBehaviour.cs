@@ -15,7 +15,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			return Scheduler.StartCoroutine(this, routine, null);
+			return Scheduler.StartCoroutine(this, routine);
 		}
 
 		public Coroutine StartCoroutine(string methodName)
@@ -33,7 +33,7 @@ namespace UnityEngine
 			}
 			object[] args = method.GetParameters().Length == 0 ? null : new[] { value };
 			var routine = (IEnumerator)Scheduler.Invoke(this, method, args);
-			return routine == null ? null : Scheduler.StartCoroutine(this, routine, methodName);
+			return routine == null ? null : Scheduler.StartCoroutine(this, routine);
 		}
 
 		public void StopCoroutine(IEnumerator routine)

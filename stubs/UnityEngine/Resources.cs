@@ -46,7 +46,12 @@ namespace UnityEngine
 				}
 			}
 			if (asset == null)
+			{
+				// The assets (prefabs, meshes, textures) are not part of the scripts: the request and
+				// the answer go to the log.
+				Debug.Log("Resources.Load(\"" + path + "\"): no such asset, null");
 				return null;
+			}
 			if (systemTypeInstance.IsInstanceOfType(asset))
 				return asset;
 			if (asset is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance))

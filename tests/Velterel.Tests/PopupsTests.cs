@@ -181,7 +181,6 @@ public class PopupsTests
 		Pass(Gate(rateUs));
 		Engine.Run(2f);
 
-		File.WriteAllLines("/tmp/vb_log.txt", Engine.Log);
 		Assert.Equal(1, PlayerPrefs.GetInt("app_was_rated"));
 		Assert.Equal(giftsBefore - 1, PurchasesModel.GetActivedButNotCollected().Count);
 	}

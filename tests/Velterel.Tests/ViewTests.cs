@@ -23,6 +23,7 @@ public class ViewTests
 	public ViewTests()
 	{
 		Engine.DataFolder = Path.Combine(Path.GetTempPath(), "views-" + Guid.NewGuid().ToString("N"));
+		Engine.ResourcesFolder = Path.Combine(System.AppContext.BaseDirectory, "Resources");
 		Engine.Reset();
 	}
 
