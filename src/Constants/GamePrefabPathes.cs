@@ -58,6 +58,7 @@ namespace Velterel.Constants
                 _prefabSubPathByMiniGame.Add(MiniGame.BonusBalls, nameof(MiniGame.BonusBalls) + "/" + nameof(MiniGame.BonusBalls));
                 _prefabSubPathByMiniGame.Add(MiniGame.BonusMemo, nameof(MiniGame.BonusMemo) + "/" + nameof(MiniGame.BonusMemo));
                 _prefabSubPathByMiniGame.Add(MiniGame.Tracing, nameof(MiniGame.Tracing) + "/" + nameof(MiniGame.Tracing));
+                _prefabSubPathByMiniGame.Add(MiniGame.LivePlayingBear, nameof(MiniGame.LivePlayingBear) + "/" + nameof(MiniGame.LivePlayingBear));
 
                 _isInited = true;
             }

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Velterel.View
 {
     /// <summary>
-    /// Hit tests for colliders. The "WithBlocking" forms miss while a popup covers the screen,
-    /// as the popups' full-screen raycast blocker would stop the touch in the engine.
+    /// Hit tests for colliders. The "WithBlocking" forms miss while a popup or the full-screen raycast
+    /// blocker covers the screen, as the blocker would stop the touch in the engine.
     /// </summary>
     public static class ColliderUtil
     {
@@ -34,7 +34,7 @@ namespace Velterel.View
 
         private static bool IsBlocked()
         {
-            return PopupSystem.Instance.IsAnyPopupNow();
+            return PopupSystem.Instance.IsRaycastBlocked();
         }
     }
 }

@@ -55,9 +55,18 @@ namespace Velterel.View
             }, extra);
         }
 
+        /// <summary>
+        /// A popup that destroyed itself without finishing no longer counts.
+        /// </summary>
         public bool IsAnyPopupNow()
         {
+            _popups.RemoveAll(popup => popup == null);
             return _popups.Count > 0;
+        }
+
+        public bool IsRaycastBlocked()
+        {
+            return _isRaycastBlocked || IsAnyPopupNow();
         }
 
         public void AddFullScreenRaycastBlocker()
