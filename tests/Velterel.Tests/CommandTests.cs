@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using strange.extensions.context.api;
 using strange.extensions.mediation.impl;
@@ -15,6 +16,7 @@ using Velterel.Controller;
 using Velterel.CrossPromo;
 using Velterel.Model;
 using Velterel.Service;
+using Velterel.Tools;
 using Velterel.View;
 using Xunit;
 
@@ -233,5 +235,217 @@ public class CommandTests
 		Assert.Equal(1, successes);
 		((IPurchasesModel)new PurchasesModel()).Load();
 		Assert.True(PurchasesModel.IsLetterActived("Z"));
+	}
+
+	// J08
+	[Fact]
+	public void CollectiblesRequestOpensTheCollectiblesScreen()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Send(ScreensEvent.WantOpenCollectibles);
+		Assert.Equal(ScreensEvent.MustOpenCollectibles, _screens.Last());
+	}
+
+	// J09: the screen gets the live options, so its edits are what Home saves before the menu opens.
+	[Fact]
+	public void OptionsOpenWithTheLiveOptionsAndHomeSavesThemThenOpensTheMenu()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Send(ScreensEvent.WantOpenOptions);
+		var options = ((ScreensEventPayloads.OpenOptions)_payloads[_screens.IndexOf(ScreensEvent.MustOpenOptions)]).Options;
+		options.MusicEnabled = false;
+		options.PurchasesEnabled = false;
+
+		Send(OptionsEvent.HomeClicked);
+		Assert.Equal((0, 0), (PlayerPrefs.GetInt("music", -1), PlayerPrefs.GetInt("OptionsModel_Purchases", -1)));
+		Assert.Equal(ScreensEvent.MustOpenMainMenu, _screens.Last());
+	}
+
+	// J11: once confirmed, the command lets go, so a later confirm is not its business.
+	[Fact]
+	public void LanguageChosenFromOptionsIsSetSavedAndOptionsReopen()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		Send(OptionsEvent.WantChooseLanguage);
+		Assert.True(((ScreensEventPayloads.OpenConfirmLanguage)_payloads.Last()).IsFromOptions);
+
+		Send(ConfirmLanguageEvent.Confirmed, LocalizationLanguage.Spanish);
+		Assert.Equal((int)LocalizationLanguage.Spanish, PlayerPrefs.GetInt("language"));
+		Assert.Same(Config.SpanishAlphabet, Config.Alphabet);
+		Assert.Equal(ScreensEvent.MustOpenOptions, _screens.Last());
+
+		Send(ConfirmLanguageEvent.Confirmed, LocalizationLanguage.German);
+		Assert.Equal((int)LocalizationLanguage.Spanish, PlayerPrefs.GetInt("language"));
+	}
+
+	// J12: adding the first child hands it the default player's stats; choosing it reopens options.
+	[Fact]
+	public void UsersEditedFromOptionsAreSavedAndChoosingOneReopensOptions()
+	{
+		Boot((int)LocalizationLanguage.French, 1, User.CreateDefaultUser());
+		Send(GameCoverEvent.Finished);
+		Send(OptionsEvent.WantEditUsers, ChooseUserView.Type.FromOptionsAdd);
+		var open = (ScreensEventPayloads.OpenChooseUser)_payloads.Last();
+		Assert.Equal(ChooseUserView.Type.FromOptionsAdd, open.Type);
+
+		var bob = new User("Bob", 4, 1);
+		open.Users.Add(bob);
+		Send(ChooseUserEvent.UsersChanged);
+		Assert.Equal(("Bob", 1), (SavedUser(0).Name, SavedUser(0).TimesAppLaunched));
+		Assert.Equal(ScreensEvent.MustOpenChooseUser, _screens.Last());
+
+		Send(ChooseUserEvent.Choosed, bob);
+		Assert.Equal(("Bob", 2), (UsersModel.GetUserName(), SavedUser(0).TimesAppLaunched));
+		Assert.Equal(ScreensEvent.MustOpenOptions, _screens.Last());
+	}
+
+	// J16
+	[Fact]
+	public void OpeningAGameGivesTheUsersDifficultyAndMarksTheNameGamePlayed()
+	{
+		var ann = new User("Ann", 5, 0);
+		for (int i = 0; i < 5; i++)
+		{
+			ann.IncrementFinishedTimes(MiniGame.Clay);
+		}
+		Boot((int)LocalizationLanguage.French, 1, ann);
+		Send(GameCoverEvent.Finished);
+
+		Send(ScreensEvent.WantOpenMiniGame, new ScreensEventPayloads.OpenMiniGame(MiniGame.Clay, "B", 0.9f));
+		var open = (ScreensEventPayloads.OpenMiniGame)_payloads[_screens.IndexOf(ScreensEvent.MustOpenMiniGame)];
+		Assert.Equal((MiniGame.Clay, "B"), (open.MiniGame, open.Letter));
+		Assert.Equal(0.4f + 0.15f, open.Difficulty, 4);
+		Assert.False(UsersModel.HasUserPlayedNameGame());
+
+		Send(ScreensEvent.WantOpenMiniGame, new ScreensEventPayloads.OpenMiniGame(MiniGame.BonusName, "A"));
+		Assert.True(UsersModel.HasUserPlayedNameGame());
+	}
+
+	// J17: progress runs 1..5 and starts again; the fifth finish gives a collectible, saved at once.
+	[Fact]
+	public void GamesAreCountedAndEveryFifthFinishGivesAReward()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		var outros = new List<MiniGameEventPayloads.MustShowOutro>();
+		_dispatcher.AddListener(MiniGameEvent.MustShowOutro, e => outros.Add((MiniGameEventPayloads.MustShowOutro)e.data));
+		ActivitiesSet.UpdateCurrent(MiniGame.Clay, "B");
+
+		Send(MiniGameEvent.Started, "B");
+		for (int i = 0; i < 6; i++)
+		{
+			// A seed whose first roll picks the collectible rather than a bonus game.
+			RandomSeed.Set(1);
+			Send(MiniGameEvent.Finished, MiniGame.Clay);
+		}
+		Send(MiniGameEvent.HomeClicked, new MiniGameEventPayloads.HomeClicked(MiniGame.Clay, true));
+		Send(MiniGameEvent.HomeClicked, new MiniGameEventPayloads.HomeClicked(MiniGame.Clay, false));
+
+		Assert.Equal(new[] { 1, 2, 3, 4, 5, 1 }, outros.Select(o => o.Progress));
+		Assert.Equal(new[] { false, false, false, false, true, false }, outros.Select(o => o.HasBonus));
+		var ann = SavedUser(0);
+		Assert.Equal(new[] { 1, 6, 1 }, new[] { ann.PlayedTimesByLetter["B"], ann.FinishedTimesByMiniGame[MiniGame.Clay], ann.QuittingTimesByMiniGame[MiniGame.Clay] });
+		((IPurchasesModel)new PurchasesModel()).Load();
+		Assert.True(PurchasesModel.IsCollected(outros[4].Collectible));
+		Assert.Equal(3, _screens.Count(s => (ScreensEvent)s == ScreensEvent.MustOpenMainMenu));
+	}
+
+	// J38: the first start schedules retention 1-3 at 19:00 on their days; a later start reschedules
+	// only the third, cancelling the old one.
+	[Fact]
+	public void PremenuEndSchedulesRetentionNotificationsAndSavesThem()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		Func<string[]> active = () => ((List<object>)Com.Norbenia.Utils.Json.Deserialize(new StringReader(PlayerPrefs.GetString("active_notifications")))).Cast<string>().ToArray();
+		var first = active();
+		Assert.Equal(new[] { "FirstRetensionMessage", "SecondRetensionMessage", "ThirdRetensionMessage" }, first.Select(a => a.Split('_')[1]));
+		var fireTimes = first.Select(a => LocalNotificationManager.Instance.Scheduled[int.Parse(a.Split('_')[0])].FireTime);
+		Assert.Equal(new[] { (2, 19), (4, 19), (5, 19) }, fireTimes.Select(t => ((t.Date - DateTime.Today).Days, t.Hour)));
+		Assert.Equal((1, 2), (PlayerPrefs.GetInt("offer_notifications"), PlayerPrefs.GetInt("app_entered_times")));
+		Assert.Contains("ThirdRetensionMessage", PlayerPrefs.GetString("notifications_dates_config"));
+
+		Engine.Reset();
+		((IUsersModel)new UsersModel()).GetUsers().Clear();
+		Boot((int)LocalizationLanguage.French, 2, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		var second = active();
+		Assert.Equal(first.Take(2), second.Take(2));
+		Assert.NotEqual(first[2], second[2]);
+		Assert.False(LocalNotificationManager.Instance.Scheduled.ContainsKey(int.Parse(first[2].Split('_')[0])));
+	}
+
+	// J39: the eighth entry asks for the cross-app offer, the fifth for the upgrade offer; their
+	// prefabs are missing here, so the load shows which popup was asked for.
+	[Fact]
+	public void PopupNotificationPicksTheOfferByEntryCount()
+	{
+		const string crossApp = "Resources.Load(\"Prefabs/UI/Popups/CrossAppOffer\"): no such asset, null";
+		const string offer = "Resources.Load(\"Prefabs/UI/Popups/OfferNotification\"): no such asset, null";
+		Boot((int)LocalizationLanguage.French, 7, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		Assert.Contains(crossApp, Engine.Log);
+		Assert.DoesNotContain(offer, Engine.Log);
+
+		CoreRig.Fresh();
+		Boot((int)LocalizationLanguage.French, 4, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		Assert.Contains(offer, Engine.Log);
+		Assert.DoesNotContain(crossApp, Engine.Log);
+	}
+
+	// J40
+	[Fact]
+	public void OfflineContentUpdateDownloadsAndWritesNothingAndTheStartGoesOn()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Engine.Run(1f);
+		Assert.Contains("NO INTERNET CONNECTION", Engine.Log);
+		Assert.Null(GameObject.Find("ContentUpdater"));
+		Assert.DoesNotContain(Engine.Log, line => line.StartsWith("DownloadFileByUrl"));
+		Assert.Equal(new[] { "PlayerPrefs.json" }, Directory.GetFiles(Engine.DataFolder).Select(Path.GetFileName));
+		Assert.False(PlayerPrefs.HasKey("localization_version"));
+		Assert.NotNull(GameObject.Find("Main View"));
+	}
+
+	// J41: both parameters join in GA's action and go apart to Flurry; a second one alone is dropped.
+	[Fact]
+	public void AnalyticsEventsReachGoogleAnalyticsAndFlurry()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Assert.Contains("[GoogleAnalyticsV3] StartSession", Engine.Log);
+		Assert.Contains("[Flurry] StartSession", Engine.Log);
+
+		AnalyticsService.Log(AnalyticsService.GamePlayedTimes, "B", "4");
+		Assert.Contains("[GoogleAnalyticsV3] event GamePlayedTimes / B___4", Engine.Log);
+		Assert.Contains("[Flurry] LogEvent GamePlayedTimes first_param=B, second_param=4", Engine.Log);
+
+		AnalyticsService.Log(AnalyticsService.MainMenuOpened, "", "4");
+		Assert.Contains("[GoogleAnalyticsV3] event MainMenuOpened", Engine.Log);
+		Assert.Contains("[Flurry] LogEvent MainMenuOpened ", Engine.Log);
+	}
+
+	// J32, J33: the more tab shows from the sixth main menu opening until closed this session; the
+	// remote promo, never initialised (fetch failed), declines every check.
+	[Fact]
+	public void MoreTabShowsAfterSixMenuOpeningsAndTheUninitialisedPromoDeclines()
+	{
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		for (int i = 0; i < 5; i++)
+		{
+			Send(ScreensEvent.WantOpenMainMenu);
+		}
+		Assert.False(CrossPromoModel.IsMoreTabNeedShown());
+		Send(ScreensEvent.WantOpenMainMenu);
+		Assert.True(CrossPromoModel.IsMoreTabNeedShown());
+		Assert.Equal(6, PlayerPrefs.GetInt("CrossPromo_OpenMainMenu"));
+		CrossPromoModel.MarkAsWasClosedCurrentSession();
+		Assert.False(CrossPromoModel.IsMoreTabNeedShown());
+
+		Engine.Run(1f);
+		Assert.Contains("Fetch failed for unknown reason", Engine.Log);
+		var promo = CrossPromoManager.Instance;
+		Assert.False(promo.CheckOpenCondition() || promo.CheckCloseCondition() || promo.CheckPurchaseCondition() || promo.CheckParentGateCondition());
 	}
 }

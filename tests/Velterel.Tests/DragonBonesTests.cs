@@ -90,4 +90,20 @@ public class DragonBonesTests
 		Assert.Equal(1, completions);
 		WorldClock.Clock.Remove(armature);
 	}
+
+	[Fact]
+	public void GoFirstFrameShowsTheFirstFrameAndStops()
+	{
+		var armature = Build();
+		armature.Animation.GotoAndPlay("move");
+		Run(0.5f);
+		Assert.Equal(5f, armature.GetLocalBounds().center.x, 1);
+
+		armature.GoFirstFrame("move");
+		Assert.Equal(0f, armature.GetLocalBounds().center.x, 2);
+		Assert.False(armature.Animation.IsPlaying);
+		Run(0.5f);
+		Assert.Equal(0f, armature.GetLocalBounds().center.x, 2);
+		WorldClock.Clock.Remove(armature);
+	}
 }

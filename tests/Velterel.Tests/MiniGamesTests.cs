@@ -10,6 +10,7 @@ using Velterel.View;
 using Velterel.View.Components;
 using Velterel.View.OutroSubviews;
 using Velterel.View.TracingManagers;
+using Velterel.View.TracingVO;
 using Xunit;
 
 public class MiniGamesTests
@@ -104,5 +105,73 @@ public class MiniGamesTests
 		Assert.NotEqual("B", text.text);
 		Assert.Contains(text.text, Config.Alphabet);
 		Assert.Equal(Color.red, text.color);
+	}
+
+	// J20: a drag from the start point along the waypoints traces the part; a drag that strays
+	// further than the divergence from them drops the trace, and the part stays untraced.
+	[Fact]
+	public void DragAlongTheWaypointsTracesThePartButAStrayDragDoesNot()
+	{
+		new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+		var guide = new GameObject("GuidePoints").AddComponent<GuidePointsManager>();
+		var points = new List<GameObject>();
+		foreach (var x in new[] { -3f, 0f, 3f })
+		{
+			var point = new GameObject("Point");
+			point.AddComponent<MeshRenderer>();
+			point.transform.SetParent(guide.transform, false);
+			point.transform.localPosition = new Vector3(x, 0f, 0f);
+			points.Add(point);
+		}
+		var subPart = new SubPart();
+		Wire(subPart, "_points", points);
+		var part = new Part();
+		Wire(part, "_subParts", new List<SubPart> { subPart });
+		Wire(guide, "_parts", new List<Part> { part });
+		guide.Init(0.8f);
+		var traced = 0;
+		var manager = new PartManager(guide.transform, 0f, TracePainter.Type.Road, 0.8f, guide, part) { OnSuccess = () => traced++ };
+
+		// One unit is 108 px on the 1080 px high screen of the size-5 camera at the origin.
+		void Drag(float strayY)
+		{
+			for (var i = 0; i <= 25; i++)
+			{
+				var x = -3f + i * 0.25f;
+				InputState.Touches.Clear();
+				InputState.Touches.Add(new Touch { phase = i == 0 ? TouchPhase.Began : (i == 25 ? TouchPhase.Ended : TouchPhase.Moved),
+					position = new Vector2(960f + x * 108f, 540f + (Mathf.Abs(x) < 0.5f ? strayY : 0f) * 108f) });
+				manager.Update();
+			}
+		}
+		Drag(2f);
+		Assert.Equal(0, traced);
+		Drag(0f);
+		Assert.Equal(1, traced);
+	}
+
+	// J21: the stencil holds the game's letter in exactly one slot among other letters, and only
+	// that slot's position under the press counts as the right stencil.
+	[Fact]
+	public void OnlyTheSlotHoldingTheLetterIsTheRightStencilPosition()
+	{
+		var stencil = new GameObject("Stencil").AddComponent<Stencil>();
+		stencil.Init(7, "A");
+		var slots = new List<string>();
+		foreach (Transform child in stencil.transform)
+		{
+			if (child.name != "border" && child.name != "middle")
+			{
+				slots.Add(child.name);
+			}
+		}
+
+		Assert.Equal(4, slots.Count);
+		Assert.Single(slots, s => s == "A");
+		for (var i = 0; i < slots.Count; i++)
+		{
+			stencil.transform.localPosition = new Vector3(stencil.targetXPositions[i], 0f, 0.4f);
+			Assert.Equal(slots[i] == "A", stencil.IsInCorrectPosition(1f));
+		}
 	}
 }

@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Biz.cylaVik.ColoredMeshes;
 using Biz.cylaVik.ColoredMeshes.Data;
 using UnityEngine;
 using UnityEngine.StandIn;
+using Velterel;
+using Velterel.Constants;
 using Velterel.View.TracingManagers;
 using Xunit;
 
@@ -137,5 +140,38 @@ public class ToolsTests
 		Assert.InRange(spline.GetTotalLength(), 5.9f, 6.5f);
 		spline.RemovePoints(1);
 		Assert.Equal(3f, spline.GetTotalLength(), 0.001f);
+	}
+
+	// J50: the testing scene starts its own context, whose start command asks for the tracing game.
+	[Fact]
+	public void TestingSceneStartsItsContextAndLoadsTheTracingGame()
+	{
+		new GameObject("TestingAppContextView").AddComponent<Testing.TestingAppContextView>();
+		Engine.Step();
+		Assert.Contains("Resources.Load(\"Prefabs/Game/MiniGames/Tracing/Tracing\"): no such asset, null", Engine.Log);
+	}
+
+	// J51: the movie plays at once; the fade runs black to white over the fading time, then scene 1 loads.
+	[Fact]
+	public void SplashPlaysTheMovieFadesToWhiteThenLoadsTheGameScene()
+	{
+		var splash = new GameObject("Splash");
+		splash.SetActive(false);
+		var view = splash.AddComponent<SplashVideo>();
+		var camera = splash.AddComponent<Camera>();
+		var group = splash.AddComponent<CanvasGroup>();
+		typeof(SplashVideo).GetField("_camera", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, camera);
+		typeof(SplashVideo).GetField("_canvasGroup", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, group);
+		splash.SetActive(true);
+		Assert.Contains("Handheld.PlayFullScreenMovie: splashvideo.mp4", Engine.Log);
+
+		Engine.Run(Config.FadingDuration / 2f);
+		Assert.InRange(group.alpha, 0.3f, 0.7f);
+		Assert.InRange(camera.backgroundColor.g, 0.3f, 0.7f);
+		Assert.DoesNotContain("SceneManager.LoadScene: 1", Engine.Log);
+
+		Engine.Run(Config.FadingDuration);
+		Assert.Equal((1f, Color.white), (group.alpha, camera.backgroundColor));
+		Assert.Contains("SceneManager.LoadScene: 1", Engine.Log);
 	}
 }
