@@ -48,7 +48,7 @@ namespace Velterel.Constants
 		/// <summary>
 		/// Tried in order by InternetConnection; the first that answers means the app is online.
 		/// </summary>
-		public static string[] InternetCheckLinks = { "https://www.google.com" };
+		public static string[] InternetCheckLinks = { "https://www.example.com" };
 
 		/// <summary>
 		/// On a super offer day the bundle is priced as PremiumBundleSuperOffer.
