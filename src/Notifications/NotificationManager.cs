@@ -1,25 +1,24 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Velterel.Notifications
 {
 	/// <summary>
-	/// Push-notification user tags. The push provider is not present here, so the tags are kept in
-	/// memory.
+	/// Push-notification user tags. The push provider is not present here, so the tags are written
+	/// to the log instead of being sent.
 	/// </summary>
 	public static class NotificationManager
 	{
-		public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
-
 		public static void SendUserTag(string key, string value)
 		{
-			Tags[key] = value;
+			Debug.Log("[Push] tag " + key + "=" + value);
 		}
 
 		public static void SendUserTags(Dictionary<string, string> tags)
 		{
 			foreach (var tag in tags)
 			{
-				Tags[tag.Key] = tag.Value;
+				SendUserTag(tag.Key, tag.Value);
 			}
 		}
 	}

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Velterel.Model;
 
@@ -6,9 +5,8 @@ namespace Velterel.Service
 {
 	/// <summary>
 	/// Plays the game's music, sound effects and voice-overs by clip name. The app holds no audio
-	/// clips, so what plays is written to the log, and looping effects are kept by channel ID until
-	/// stopped. Music plays only while the music option is on; effects and voice-overs only while
-	/// the sound option is on.
+	/// clips, so what plays is written to the log. Music plays only while the music option is on;
+	/// effects and voice-overs only while the sound option is on.
 	/// </summary>
 	public class SoundService : ISoundService
 	{
@@ -19,17 +17,10 @@ namespace Velterel.Service
 			VoiceOver
 		}
 
-		private static readonly Dictionary<int, string> _effectsByID = new Dictionary<int, string>();
-
 		void ISoundService.Init()
 		{
-			_effectsByID.Clear();
 		}
 
-		/// <summary>
-		/// An effect with priority -1 takes no channel; any other priority is the channel ID that
-		/// StopSoundEffectByID stops, and a looping effect keeps its channel until then.
-		/// </summary>
 		public static void PlaySound(string name, SoundType type = SoundType.SFX, int priority = -1, bool loop = false)
 		{
 			var enabled = type == SoundType.Music ? OptionsModel.MusicEnabled : OptionsModel.SoundEnabled;
@@ -38,10 +29,6 @@ namespace Velterel.Service
 				return;
 			}
 
-			if (type == SoundType.SFX && loop && priority >= 0)
-			{
-				_effectsByID[priority] = name;
-			}
 			Debug.Log("Sound " + type + ": " + name + (loop ? " (loop)" : string.Empty));
 		}
 
@@ -67,7 +54,7 @@ namespace Velterel.Service
 
 		public static void StopSoundEffectByID(int id, bool fade = false)
 		{
-			_effectsByID.Remove(id);
+			Debug.Log("Sound stopped: " + id);
 		}
 
 		/// <summary>
@@ -78,12 +65,8 @@ namespace Velterel.Service
 			return true;
 		}
 
-		/// <summary>
-		/// The looping effects of the screen being left stop; the music goes on.
-		/// </summary>
 		public static void ProcessScreenSwitching()
 		{
-			_effectsByID.Clear();
 		}
 	}
 }

@@ -5,14 +5,12 @@ namespace Velterel.Tools
 {
 	/// <summary>
 	/// Plain stand-in for the device's local notifications: scheduled notifications are kept in
-	/// memory by ID with their title, message and fire time.
+	/// memory by ID with their fire time.
 	/// </summary>
 	public class LocalNotificationManager
 	{
 		public class Notification
 		{
-			public string Title;
-			public string Message;
 			public DateTime FireTime;
 		}
 
@@ -28,7 +26,7 @@ namespace Velterel.Tools
 		public int CreateNotification(string title, string message, TimeSpan delay)
 		{
 			_lastID++;
-			Scheduled[_lastID] = new Notification { Title = title, Message = message, FireTime = DateTime.Now + delay };
+			Scheduled[_lastID] = new Notification { FireTime = DateTime.Now + delay };
 			return _lastID;
 		}
 

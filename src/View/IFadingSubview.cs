@@ -5,8 +5,5 @@ namespace Velterel.View
     /// </summary>
     public interface IFadingSubview
     {
-        void FadeIn(float time, float delay = 0f);
-
-        void FadeOutAndDeactivate(float time, float delay = 0f);
     }
 }

@@ -9,7 +9,7 @@ namespace Velterel.View
 	/// </summary>
 	public interface IMiniGameUI
 	{
-		Action OnAcceptClicked { get; set; }
+		Action OnAcceptClicked { set; }
 
 		Transform transform { get; }
 

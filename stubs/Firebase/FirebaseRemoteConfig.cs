@@ -25,9 +25,9 @@ namespace Firebase.RemoteConfig
 
         public FetchFailureReason LastFetchFailureReason { get; internal set; }
 
-        public DateTime FetchTime { get; internal set; }
+        public DateTime FetchTime { get; }
 
-        public DateTime ThrottledEndTime { get; internal set; }
+        public DateTime ThrottledEndTime { get; }
     }
 
     public class ConfigValue

@@ -4,10 +4,6 @@ namespace Prime31
 {
     public class AndroidNotificationConfiguration
     {
-        public long secondsFromNow;
-        public string title;
-        public string subtitle;
-        public string tickerText;
         public string groupKey;
         public string extraData;
         public string smallIcon;
@@ -16,10 +12,6 @@ namespace Prime31
 
         public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
         {
-            this.secondsFromNow = secondsFromNow;
-            this.title = title;
-            this.subtitle = subtitle;
-            this.tickerText = tickerText;
         }
     }
 }

@@ -12,7 +12,6 @@ namespace strange.extensions.command.impl
     public class CommandBinder
     {
         private readonly Dictionary<object, CommandBinding> _bindings = new Dictionary<object, CommandBinding>();
-        private readonly HashSet<EventCommand> _retained = new HashSet<EventCommand>();
         private readonly InjectionBinder _injectionBinder;
 
         internal CommandBinder(InjectionBinder injectionBinder)
@@ -48,20 +47,9 @@ namespace strange.extensions.command.impl
             foreach (Type commandType in binding.Commands.ToArray())
             {
                 var command = (EventCommand)Activator.CreateInstance(commandType);
-                command.Binder = this;
                 _injectionBinder.Inject(command, extras);
                 command.Execute();
             }
-        }
-
-        internal void Retain(EventCommand command)
-        {
-            _retained.Add(command);
-        }
-
-        internal void Release(EventCommand command)
-        {
-            _retained.Remove(command);
         }
     }
 
@@ -91,20 +79,15 @@ namespace strange.extensions.command.impl
         [Inject(ContextKeys.CONTEXT_DISPATCHER)]
         public IEventDispatcher dispatcher { get; set; }
 
-        internal CommandBinder Binder { get; set; }
-
         public abstract void Execute();
 
-        /// <summary>Keeps the command held by the context after Execute returns, until Release.</summary>
+        /// <summary>Nothing to hold here: a command waiting for a callback is kept alive by it.</summary>
         public void Retain()
         {
-            Binder.Retain(this);
         }
 
-        /// <summary>Lets the context drop the command; its injected properties stay set.</summary>
         public void Release()
         {
-            Binder.Release(this);
         }
     }
 }

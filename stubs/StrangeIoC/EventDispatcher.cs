@@ -116,8 +116,8 @@ namespace strange.extensions.dispatcher.eventdispatcher.impl
             this.data = data;
         }
 
-        public object type { get; set; }
+        public object type { get; }
 
-        public object data { get; set; }
+        public object data { get; }
     }
 }

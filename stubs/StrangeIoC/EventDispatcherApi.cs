@@ -9,10 +9,10 @@ namespace strange.extensions.dispatcher.eventdispatcher.api
     public interface IEvent
     {
         /// <summary>The key the event was dispatched with.</summary>
-        object type { get; set; }
+        object type { get; }
 
         /// <summary>The data given to Dispatch, or null.</summary>
-        object data { get; set; }
+        object data { get; }
     }
 
     /// <summary>

@@ -64,14 +64,12 @@ namespace strange.extensions.injector.impl
 
     public class InjectionBinding
     {
-        private readonly Type _bound;
         private Type _concrete;
         private bool _isSingleton;
         private object _singleton;
 
         internal InjectionBinding(Type bound)
         {
-            _bound = bound;
             _concrete = bound;
         }
 

@@ -57,7 +57,7 @@ namespace strange.extensions.mediation.impl
         internal MVCSContext RegisteredContext { get; set; }
 
         [field: NonSerialized]
-        internal List<EventMediator> Mediators { get; private set; } = new List<EventMediator>();
+        internal List<EventMediator> Mediators { get; } = new List<EventMediator>();
 
         protected virtual void Awake()
         {

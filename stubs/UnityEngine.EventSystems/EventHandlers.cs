@@ -1,21 +1,17 @@
 // Stand-in for the UnityEngine.EventSystems pointer handler interfaces the game's components implement.
 namespace UnityEngine.EventSystems
 {
-	public interface IEventSystemHandler
-	{
-	}
-
-	public interface IPointerClickHandler : IEventSystemHandler
+	public interface IPointerClickHandler
 	{
 		void OnPointerClick(PointerEventData eventData);
 	}
 
-	public interface IPointerDownHandler : IEventSystemHandler
+	public interface IPointerDownHandler
 	{
 		void OnPointerDown(PointerEventData eventData);
 	}
 
-	public interface IDragHandler : IEventSystemHandler
+	public interface IDragHandler
 	{
 		void OnDrag(PointerEventData eventData);
 	}

@@ -4,6 +4,6 @@ namespace UnityEngine.EventSystems
 	public class PointerEventData
 	{
 		/// <summary>Pointer movement since the last event, in screen pixels.</summary>
-		public Vector2 delta { get; set; }
+		public Vector2 delta { get; }
 	}
 }

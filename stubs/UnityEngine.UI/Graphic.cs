@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic: the base of UI drawables. The colour is
+// Stand-in for UnityEngine.UI.Graphic: the base of UI drawables. The colour is
 // kept; drawing is the renderer's part, so marking the geometry dirty rebuilds nothing here.
-using UnityEngine.EventSystems;
-
 namespace UnityEngine.UI
 {
 	[RequireComponent(typeof(RectTransform))]
-	public abstract class Graphic : UIBehaviour
+	public abstract class Graphic : MonoBehaviour
 	{
 		private static Texture2D _whiteTexture;
 
@@ -69,9 +67,5 @@ namespace UnityEngine.UI
 		protected virtual void OnPopulateMesh(Mesh m)
 		{
 		}
-	}
-
-	public abstract class MaskableGraphic : Graphic
-	{
 	}
 }

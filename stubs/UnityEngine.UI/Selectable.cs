@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.UI.Selectable, Button, Toggle and InputField: controls keeping their state.
 // Button.onClick and Toggle.onValueChanged really hold and call their listeners.
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour
+	public class Selectable : MonoBehaviour
 	{
 		public bool interactable { get; set; } = true;
 
@@ -38,7 +37,7 @@ namespace UnityEngine.UI
 		{
 		}
 
-		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+		public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 	}
 
 	public class Toggle : Selectable

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI.Text: a graphic keeping its string.
 namespace UnityEngine.UI
 {
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		private string _text = "";
 

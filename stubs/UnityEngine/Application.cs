@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.Application: the data folder, a fixed English system language, the
-// Android platform (the game's target; nothing reads it), not the editor, and OpenURL/Quit recorded
-// in the log (Quit also ends Engine.Run, as the app would end).
+// Stand-in for UnityEngine.Application: the data folder, a fixed English system language, and
+// OpenURL/Quit recorded in the log (Quit also ends Engine.Run, as the app would end).
 using System.IO;
 using UnityEngine.StandIn;
 
@@ -21,16 +20,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage
 		{
 			get { return SystemLanguage.English; }
-		}
-
-		public static RuntimePlatform platform
-		{
-			get { return RuntimePlatform.Android; }
-		}
-
-		public static bool isEditor
-		{
-			get { return false; }
 		}
 
 		public static string bundleIdentifier
@@ -58,10 +47,5 @@ namespace UnityEngine
 		Italian = 21,
 		Portuguese = 28,
 		Spanish = 34
-	}
-
-	public enum RuntimePlatform
-	{
-		Android = 11
 	}
 }

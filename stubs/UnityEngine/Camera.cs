@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 		private const float NearClipPlane = 0.3f;
 
-		public float orthographicSize { get; set; } = 5f;
+		public float orthographicSize { get; } = 5f;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 
 		public int pixelWidth

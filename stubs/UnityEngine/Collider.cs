@@ -29,7 +29,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			hitInfo = new RaycastHit(this, ray.GetPoint(distance), distance);
+			hitInfo = new RaycastHit(this, distance);
 			return true;
 		}
 

@@ -40,7 +40,7 @@ namespace UnityEngine.StandIn
 		}
 
 		/// <summary>Simulated seconds per frame.</summary>
-		public static float FrameTime { get; set; } = 0.02f;
+		public static float FrameTime { get; } = 0.02f;
 
 		/// <summary>Runs one frame.</summary>
 		public static void Step()

@@ -50,11 +50,11 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
+		public int fingerId { get; }
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
-		public float pressure { get; set; }
-		public float maximumPossiblePressure { get; set; }
+		public float pressure { get; }
+		public float maximumPossiblePressure { get; }
 	}
 
 	public enum TouchPhase

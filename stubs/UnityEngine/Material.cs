@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material and Shader: plain holders of a shader and the values set on them.
+// Stand-in for UnityEngine.Material and Shader: plain objects named after their shader.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,11 +7,8 @@ namespace UnityEngine
 	{
 		public Material(Shader shader)
 		{
-			this.shader = shader;
 			name = shader != null ? shader.name : "";
 		}
-
-		public Shader shader { get; set; }
 	}
 
 	public sealed class Shader : Object

@@ -68,7 +68,6 @@ namespace UnityEngine
 		public Bounds bounds
 		{
 			get { return _bounds; }
-			set { _bounds = value; }
 		}
 
 		/// <summary>Removes all vertex data and indices.</summary>

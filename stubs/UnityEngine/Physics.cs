@@ -108,24 +108,17 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		private Collider _collider;
-		private Vector3 _point;
 		private float _distance;
 
-		internal RaycastHit(Collider collider, Vector3 point, float distance)
+		internal RaycastHit(Collider collider, float distance)
 		{
 			_collider = collider;
-			_point = point;
 			_distance = distance;
 		}
 
 		public Collider collider
 		{
 			get { return _collider; }
-		}
-
-		public Vector3 point
-		{
-			get { return _point; }
 		}
 
 		public float distance

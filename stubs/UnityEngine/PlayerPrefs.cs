@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.PlayerPrefs: a key/value store kept in the file PlayerPrefs.json in
 // UnityEngine.StandIn.Engine.DataFolder, written on every change so a later start sees it.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -86,11 +85,6 @@ namespace UnityEngine
 			return text == null ? defaultValue : float.Parse(text, CultureInfo.InvariantCulture);
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static void SetString(string key, string value)
 		{
 			Set(key, "string", value ?? "");
@@ -109,18 +103,6 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key))
-				Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
 		}
 
 		public static void Save()

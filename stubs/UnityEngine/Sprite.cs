@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Sprite: a texture region with a pivot.
+// Stand-in for UnityEngine.Sprite: plain (nothing reads its texture region or pivot).
 namespace UnityEngine
 {
 	public sealed class Sprite : Object
@@ -7,13 +7,9 @@ namespace UnityEngine
 		{
 		}
 
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot };
+			return new Sprite();
 		}
 	}
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return _parent; }
-			set { SetParent(value, true); }
 		}
 
 		public int childCount
@@ -97,11 +96,6 @@ namespace UnityEngine
 				current = next;
 			}
 			return current;
-		}
-
-		public int GetSiblingIndex()
-		{
-			return _parent == null ? 0 : _parent._children.IndexOf(this);
 		}
 
 		public void SetSiblingIndex(int index)
@@ -220,8 +214,8 @@ namespace UnityEngine
 			return b == 0f ? 0f : a / b;
 		}
 
-		/// <summary>Copies the local values (and RectTransform values) onto another transform.</summary>
-		internal virtual void CopyLocalTo(Transform other)
+		/// <summary>Copies the local values onto another transform.</summary>
+		internal void CopyLocalTo(Transform other)
 		{
 			other._localPosition = _localPosition;
 			other._localRotation = _localRotation;
@@ -259,37 +253,23 @@ namespace UnityEngine
 		public Vector2 sizeDelta
 		{
 			get { return _sizeDelta; }
-			set { _sizeDelta = value; }
 		}
 
 		public Vector2 pivot
 		{
 			get { return _pivot; }
-			set { _pivot = value; }
 		}
 
 		/// <summary>The lower left corner relative to the anchor (the anchored position is the local x, y).</summary>
 		public Vector2 offsetMin
 		{
 			get { return AnchoredPosition - new Vector2(_sizeDelta.x * _pivot.x, _sizeDelta.y * _pivot.y); }
-			set
-			{
-				Vector2 offset = value - offsetMin;
-				_sizeDelta = _sizeDelta - offset;
-				AnchoredPosition = AnchoredPosition + new Vector2(offset.x * (1f - _pivot.x), offset.y * (1f - _pivot.y));
-			}
 		}
 
 		/// <summary>The upper right corner relative to the anchor.</summary>
 		public Vector2 offsetMax
 		{
 			get { return AnchoredPosition + new Vector2(_sizeDelta.x * (1f - _pivot.x), _sizeDelta.y * (1f - _pivot.y)); }
-			set
-			{
-				Vector2 offset = value - offsetMax;
-				_sizeDelta = _sizeDelta + offset;
-				AnchoredPosition = AnchoredPosition + new Vector2(offset.x * _pivot.x, offset.y * _pivot.y);
-			}
 		}
 
 		/// <summary>The rectangle in local space: the size delta around the pivot.</summary>
@@ -301,17 +281,6 @@ namespace UnityEngine
 		private Vector2 AnchoredPosition
 		{
 			get { return new Vector2(_localPosition.x, _localPosition.y); }
-			set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
-		}
-
-		internal override void CopyLocalTo(Transform other)
-		{
-			base.CopyLocalTo(other);
-			if (other is RectTransform r)
-			{
-				r._sizeDelta = _sizeDelta;
-				r._pivot = _pivot;
-			}
 		}
 	}
 }

@@ -6,17 +6,10 @@ namespace UnityEngine
 	{
 		public WWW(string url)
 		{
-			this.url = url;
 			error = "Cannot connect to destination host";
 		}
 
-		public string url { get; private set; }
 		public string error { get; private set; }
-
-		public bool isDone
-		{
-			get { return true; }
-		}
 
 		public override bool keepWaiting
 		{

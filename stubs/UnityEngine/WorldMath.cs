@@ -14,15 +14,6 @@ namespace UnityEngine
 			return point;
 		}
 
-		public static Vector3 DirectionToWorld(Transform t, Vector3 direction)
-		{
-			for (; t != null; t = t.parent)
-			{
-				direction = t.localRotation * Vector3.Scale(t.localScale, direction);
-			}
-			return direction;
-		}
-
 		public static Vector3 PointToLocal(Transform t, Vector3 point)
 		{
 			if (t == null)

@@ -16,7 +16,6 @@ namespace Velterel.View.Components
     {
         public Action OnFinished = () => { };
 
-        private int _index;
         private Mesh _slotsMesh;
         private Mesh _fillMesh;
         private GameObject _fill;
@@ -26,7 +25,6 @@ namespace Velterel.View.Components
         /// </summary>
         public void FadeIn(int index)
         {
-            _index = index;
             var metaMesh = new MeshUtil.MetaMesh();
             for (var i = 0; i < BonusPanelValues.SlotsCount; i++)
             {

@@ -1,4 +1,3 @@
-using Biz.cylaVik.DragonBones_v_ColoredMeshes.Armatures;
 using Biz.cylaVik.DragonBones_v_ColoredMeshes.Display;
 using UnityEngine;
 
@@ -9,24 +8,20 @@ namespace Biz.cylaVik.DragonBones_v_ColoredMeshes
 	/// </summary>
 	public class Slot
 	{
-		public Slot(string name, Bone parent, ContainerDisplay containerDisplay)
+		public Slot(string name, ContainerDisplay containerDisplay)
 		{
 			Name = name;
-			Parent = parent;
 			ContainerDisplay = containerDisplay;
 		}
 
 		public string Name { get; private set; }
-		public Bone Parent { get; private set; }
 		public ContainerDisplay ContainerDisplay { get; private set; }
-		public int DisplayIndex { get; private set; }
 
 		/// <summary>
 		/// Shows the display at displayIndex and hides the others; -1 hides all.
 		/// </summary>
 		public void ChangeDisplay(int displayIndex)
 		{
-			DisplayIndex = displayIndex;
 			for(int i = 0; i < ContainerDisplay.SlotDisplays.Count; i++)
 			{
 				ContainerDisplay.SlotDisplays[i].UnityTransform.gameObject.SetActive(i == displayIndex);

@@ -101,7 +101,7 @@ namespace Biz.cylaVik.DragonBones_v_ColoredMeshes.Factorys
 					slotDisplays.Add(slotDisplay);
 				}
 
-				Slot slot = new Slot(slotData.Name, bone, new ContainerDisplay(container.transform, slotDisplays));
+				Slot slot = new Slot(slotData.Name, new ContainerDisplay(container.transform, slotDisplays));
 				slot.ChangeDisplay(0);
 				armature.Slots.Add(slot);
 				bone.Slots.Add(slot);
