@@ -30,6 +30,7 @@ namespace Velterel.Controller
 				{
 					// Recorded before showing, so the same day never prompts twice.
 					LocalNotificationsModelObj.LastRateUsShownDay = System.DateTime.Now.DayOfYear;
+					LocalNotificationsModelObj.Save();
 					PopupSystem.Instance.Show(PopupType.RateUs, null,
 						data => { Debug.Log("Application.Quit - #1"); Application.Quit(); });
 				}

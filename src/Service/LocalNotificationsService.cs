@@ -62,6 +62,14 @@ namespace Velterel.Service
 
 		void SetOfferNotifications()
 		{
+			{
+				int firstBlockerDay = -1;
+				int secondBlockerDay = -1;
+
+				ProcessNotification(LocalNotificationsModelObject.GetNotificationDate(LocalNotificationsModel.FirstOffer), LocalNotificationsModel.FirstOfferKey, LocalNotificationsModel.FirstOffer, firstBlockerDay, secondBlockerDay);
+
+				ProcessNotification(LocalNotificationsModelObject.GetNotificationDate(LocalNotificationsModel.SecondOffer), LocalNotificationsModel.SecondOfferKey, LocalNotificationsModel.SecondOffer, firstBlockerDay, secondBlockerDay);
+			}
 		}
 
 		void SendRetentionNotifications()
@@ -120,7 +128,7 @@ namespace Velterel.Service
 		{
 			Debug.Log ("Notification | " + time + " | " + message + " | " + extraData);
 
-			SendAndroidNotification(time, message, extraData);
+			SendAndroidNotification(time, message, extraData, androidBannerType);
 		}
 		
 		void CancelNotification(LocalNotificationImplementation notification)
@@ -130,11 +138,11 @@ namespace Velterel.Service
 			LocalNotificationsModelObject.RemoveNotification(notification);
 		}
 		
-		void SendAndroidNotification(DateTime notificationTime, string message, string extraData)
+		void SendAndroidNotification(DateTime notificationTime, string message, string extraData, string bannerType)
 		{
 			// The delay is measured from now, so a past date gives a negative span. The returned
 			// id is stored as a string and parsed back with Convert.ToInt32 when it is cancelled.
-			int id = LocalNotificationManager.Instance.CreateNotification("ABC Toyland", message, notificationTime - DateTime.Now);
+			int id = LocalNotificationManager.Instance.CreateNotification("ABC Toyland", message, notificationTime - DateTime.Now, bannerType);
 
 			LocalNotificationsModelObject.AddActiveNotification(new LocalNotificationImplementation(id.ToString(), extraData));
 			LocalNotificationsModelObject.Save();

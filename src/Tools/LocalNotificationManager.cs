@@ -5,13 +5,14 @@ namespace Velterel.Tools
 {
 	/// <summary>
 	/// Plain stand-in for the device's local notifications: scheduled notifications are kept in
-	/// memory by ID with their fire time.
+	/// memory by ID with their fire time and banner type.
 	/// </summary>
 	public class LocalNotificationManager
 	{
 		public class Notification
 		{
 			public DateTime FireTime;
+			public string BannerType;
 		}
 
 		public static readonly LocalNotificationManager Instance = new LocalNotificationManager();
@@ -23,10 +24,10 @@ namespace Velterel.Tools
 		/// <summary>
 		/// Schedules a notification after the delay and returns its ID.
 		/// </summary>
-		public int CreateNotification(string title, string message, TimeSpan delay)
+		public int CreateNotification(string title, string message, TimeSpan delay, string bannerType)
 		{
 			_lastID++;
-			Scheduled[_lastID] = new Notification { FireTime = DateTime.Now + delay };
+			Scheduled[_lastID] = new Notification { FireTime = DateTime.Now + delay, BannerType = bannerType };
 			return _lastID;
 		}
 

@@ -44,7 +44,7 @@ namespace Velterel.View
             {
                 _popups.Remove(popupObject);
                 Destroy(popupObject);
-                if (_popups.Count == 0)
+                if (!IsAnyPopupNow())
                 {
                     RemoveFullScreenRaycastBlocker();
                 }

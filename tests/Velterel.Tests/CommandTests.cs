@@ -215,6 +215,11 @@ public class CommandTests
 		Assert.DoesNotContain(Engine.Log, line => line.StartsWith("Application.Quit"));
 		Send(ScreensEvent.WantCloseGame);
 		Assert.Contains("Application.Quit - #2", Engine.Log);
+
+		Engine.Reset();
+		Boot((int)LocalizationLanguage.French, 6);
+		Send(ScreensEvent.WantCloseGame);
+		Assert.Contains("Application.Quit - #2", Engine.Log);
 	}
 
 	// J42
@@ -351,8 +356,9 @@ public class CommandTests
 		Assert.Equal(3, _screens.Count(s => (ScreensEvent)s == ScreensEvent.MustOpenMainMenu));
 	}
 
-	// J38: the first start schedules retention 1-3 at 19:00 on their days; a later start reschedules
-	// only the third, cancelling the old one.
+	// J38: the first start schedules the two offers on their weekdays and retention 1-3 at 19:00 on
+	// their days, and saves the offers' fire days; a later start reschedules only the third retention,
+	// cancelling the old one.
 	[Fact]
 	public void PremenuEndSchedulesRetentionNotificationsAndSavesThem()
 	{
@@ -360,9 +366,12 @@ public class CommandTests
 		Send(GameCoverEvent.Finished);
 		Func<string[]> active = () => ((List<object>)Com.Norbenia.Utils.Json.Deserialize(new StringReader(PlayerPrefs.GetString("active_notifications")))).Cast<string>().ToArray();
 		var first = active();
-		Assert.Equal(new[] { "FirstRetensionMessage", "SecondRetensionMessage", "ThirdRetensionMessage" }, first.Select(a => a.Split('_')[1]));
-		var fireTimes = first.Select(a => LocalNotificationManager.Instance.Scheduled[int.Parse(a.Split('_')[0])].FireTime);
-		Assert.Equal(new[] { (2, 19), (4, 19), (5, 19) }, fireTimes.Select(t => ((t.Date - DateTime.Today).Days, t.Hour)));
+		Assert.Equal(new[] { "UpgradeOffering", "SuperUpgradeOffering", "FirstRetensionMessage", "SecondRetensionMessage", "ThirdRetensionMessage" }, first.Select(a => a.Split('_')[1]));
+		var scheduled = first.Select(a => LocalNotificationManager.Instance.Scheduled[int.Parse(a.Split('_')[0])]).ToArray();
+		Assert.Equal(new[] { "1", "1", "2", "2", "2" }, scheduled.Select(n => n.BannerType));
+		Assert.Equal(new[] { (2, 19), (4, 19), (5, 19) }, scheduled.Skip(2).Select(n => ((n.FireTime.Date - DateTime.Today).Days, n.FireTime.Hour)));
+		Assert.Equal(new[] { (DayOfWeek.Wednesday, 19), (DayOfWeek.Saturday, 11) }, scheduled.Take(2).Select(n => (n.FireTime.DayOfWeek, n.FireTime.Hour)).OrderBy(o => o.DayOfWeek));
+		Assert.Equal(new[] { PlayerPrefs.GetInt("first_offer_fire_day"), PlayerPrefs.GetInt("second_offer_fire_day") }, scheduled.Take(2).Select(n => n.FireTime.DayOfYear));
 		Assert.Equal((1, 2), (PlayerPrefs.GetInt("offer_notifications"), PlayerPrefs.GetInt("app_entered_times")));
 		Assert.Contains("ThirdRetensionMessage", PlayerPrefs.GetString("notifications_dates_config"));
 
@@ -371,13 +380,14 @@ public class CommandTests
 		Boot((int)LocalizationLanguage.French, 2, new User("Ann", 5, 0));
 		Send(GameCoverEvent.Finished);
 		var second = active();
-		Assert.Equal(first.Take(2), second.Take(2));
-		Assert.NotEqual(first[2], second[2]);
-		Assert.False(LocalNotificationManager.Instance.Scheduled.ContainsKey(int.Parse(first[2].Split('_')[0])));
+		Assert.Equal(first.Take(4), second.Take(4));
+		Assert.NotEqual(first[4], second[4]);
+		Assert.False(LocalNotificationManager.Instance.Scheduled.ContainsKey(int.Parse(first[4].Split('_')[0])));
 	}
 
-	// J39: the eighth entry asks for the cross-app offer, the fifth for the upgrade offer; their
-	// prefabs are missing here, so the load shows which popup was asked for.
+	// J39: the eighth entry asks for the cross-app offer, the fifth for the upgrade offer, and the
+	// first offer's fire day for the offer before any other; their prefabs are missing here, so the
+	// load shows which popup was asked for.
 	[Fact]
 	public void PopupNotificationPicksTheOfferByEntryCount()
 	{
@@ -390,6 +400,14 @@ public class CommandTests
 
 		CoreRig.Fresh();
 		Boot((int)LocalizationLanguage.French, 4, new User("Ann", 5, 0));
+		Send(GameCoverEvent.Finished);
+		Assert.Contains(offer, Engine.Log);
+		Assert.DoesNotContain(crossApp, Engine.Log);
+
+		CoreRig.Fresh();
+		PlayerPrefs.SetInt("offer_notifications", 1);
+		PlayerPrefs.SetInt("first_offer_fire_day", DateTime.Now.DayOfYear);
+		Boot((int)LocalizationLanguage.French, 7, new User("Ann", 5, 0));
 		Send(GameCoverEvent.Finished);
 		Assert.Contains(offer, Engine.Log);
 		Assert.DoesNotContain(crossApp, Engine.Log);

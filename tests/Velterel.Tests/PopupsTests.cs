@@ -117,24 +117,35 @@ public class PopupsTests
 		Assert.Equal(new[] { false, true }, results);
 	}
 
-	// J29: the pack's price shows; a refused gate closes the popup with no buy, a passed one buys.
+	// J29: a refused gate in the store opened from options finishes the store with no buy, and options
+	// get their back key and the taps back; a passed gate buys the pack whose price shows.
 	[Fact]
 	public void PurchasePopupBuysOnlyThroughAPassedParentalGate()
 	{
-		var results = new List<object>();
-		var refused = Show<GamesPackView>(results.Add);
-		var price = new GameObject("Price").AddComponent<Text>();
-		Wire(refused, "_priceText", price);
+		Write(Engine.ResourcesFolder, UIPrefabPathes.Popups.GetFor(PopupType.Store) + ".prefab", "Velterel.View.Popups.StoreView\nUnityEngine.CanvasGroup");
+		var options = new GameObject("Options").AddComponent<OptionsView>();
+		options.dispatcher = new EventDispatcher();
+		var homeClicks = 0;
+		options.dispatcher.AddListener(OptionsEvent.HomeClicked, () => homeClicks++);
+		options.OnStoreClicked();
+		var refused = PopupSystem.Instance.GetComponentInChildren<StoreView>();
+		refused.dispatcher = new EventDispatcher();
+		Wire(refused, "_priceText", new GameObject("StorePrice").AddComponent<Text>());
 		var bought = new List<object>();
 		refused.dispatcher.AddListener(PurchasesEvent.WantBuy, e => bought.Add(e.data));
 		refused.OnBuy();
 		Gate(refused).OnClose();
 		Engine.Run(2f);
 
-		Assert.Equal("$2", price.text);
 		Assert.True(refused == null);
 		Assert.Empty(bought);
+		Assert.False(PopupSystem.Instance.IsRaycastBlocked());
+		InputState.KeysDown.Add(KeyCode.Escape);
+		Engine.Step();
+		Assert.Equal(1, homeClicks);
 
+		var results = new List<object>();
+		var price = new GameObject("Price").AddComponent<Text>();
 		var passed = Show<GamesPackView>(results.Add);
 		Wire(passed, "_priceText", price);
 		passed.dispatcher.AddListener(PurchasesEvent.WantBuy, e => bought.Add(e.data));
@@ -142,6 +153,7 @@ public class PopupsTests
 		Pass(Gate(passed));
 		Engine.Run(2f);
 
+		Assert.Equal("$2", price.text);
 		Assert.Equal(new object[] { Purchase.Type.GamesPack }, bought);
 		Assert.Equal(new object[] { true }, results);
 	}

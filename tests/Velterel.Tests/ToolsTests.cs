@@ -66,6 +66,17 @@ public class ToolsTests
 		var ring = ((List<List<Vector2>>)((Dictionary<string, object>)data["1"])["vertices"])[0];
 		Assert.Equal(new Vector2(22f, 20f), ring[0]);
 		Assert.Equal(new Vector2(30f, 20f), ring[ring.Count - 1]);
+
+		var edge = new Texture2D(8, 4, TextureFormat.RGBA32, false);
+		for (int y = 0; y < 4; y++)
+		{
+			for (int x = 0; x < 8; x++)
+			{
+				edge.SetPixel(x, y, x >= 5 && y >= 1 && y <= 2 ? Red : new Color(0f, 0f, 0f, 0f));
+			}
+		}
+		var edgeRing = ((List<List<Vector2>>)((Dictionary<string, object>)TextureParser.CollectTextureData(edge)["0"])["vertices"])[0];
+		Assert.Equal((5f, 8f), (edgeRing.Min(p => p.x), edgeRing.Max(p => p.x)));
 	}
 
 	// J45: the border walk goes round each shape's edge pixels and ends where it started.

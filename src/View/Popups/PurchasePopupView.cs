@@ -137,8 +137,7 @@ namespace Velterel.View.Popups
         #region Handlers
 
         /// <summary>
-        /// On failure the popup destroys itself at once, with no fade and without calling the
-        /// finish callback.
+        /// On failure the popup finishes with false, the same way as Close.
         /// </summary>
         private void ParentalGateFinishedHandler(bool result)
         {
@@ -153,7 +152,7 @@ namespace Velterel.View.Popups
             }
             else
             {
-                GameObject.Destroy(gameObject);
+                Finish(false);
             }
         }
 
