@@ -3,7 +3,8 @@
 // inspector fields as Unity's deserializer would, runs the engine stand-in's frame loop for the
 // simulated seconds given on the command line (default 5) and quits. The log goes to standard output.
 // PlayerPrefs and Application.persistentDataPath live in the folder named by VELTEREL_DATA_FOLDER
-// (default .run in the working directory).
+// (default .run in the working directory); VELTEREL_WEB_FOLDER names the folder that stands in for the
+// web and for Remote Config (unset: offline).
 using System;
 using System.Globalization;
 using System.IO;
@@ -21,6 +22,7 @@ public static class Program
         float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 5f;
         Engine.DataFolder = Environment.GetEnvironmentVariable("VELTEREL_DATA_FOLDER")
             ?? Path.Combine(Environment.CurrentDirectory, ".run");
+        Engine.WebFolder = Environment.GetEnvironmentVariable("VELTEREL_WEB_FOLDER");
         Engine.Reset();
 
         GameObject promo = new GameObject("CrossPromoManager");

@@ -39,6 +39,12 @@ namespace UnityEngine.StandIn
 			}
 		}
 
+		/// <summary>
+		/// Folder that stands in for the web (null: offline): WWW answers &lt;folder&gt;/&lt;host&gt;/&lt;path&gt;,
+		/// and the Remote Config fetch reads &lt;folder&gt;/remote_config.json.
+		/// </summary>
+		public static string WebFolder { get; set; }
+
 		/// <summary>Simulated seconds per frame.</summary>
 		public static float FrameTime { get; } = 0.02f;
 

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.PlayerPrefs: a key/value store kept in the file PlayerPrefs.json in
-// UnityEngine.StandIn.Engine.DataFolder, written on every change so a later start sees it.
+// UnityEngine.StandIn.Engine.DataFolder, written on every change so a later start sees it. Calls are
+// locked, since the game also uses it from worker threads (the Remote Config fetch's continuation).
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -14,6 +15,7 @@ namespace UnityEngine
 
 		/// <summary>Key to [kind ("int", "float" or "string"), invariant text of the value].</summary>
 		private static Dictionary<string, string[]> s_values;
+		private static readonly object s_lock = new object();
 
 		private static string FilePath
 		{
@@ -44,18 +46,23 @@ namespace UnityEngine
 
 		internal static void Unload()
 		{
-			s_values = null;
+			lock (s_lock)
+				s_values = null;
 		}
 
 		private static void Set(string key, string kind, string value)
 		{
-			Values[key] = new[] { kind, value };
-			Save();
+			lock (s_lock)
+			{
+				Values[key] = new[] { kind, value };
+				Save();
+			}
 		}
 
 		private static string Get(string key, string kind)
 		{
-			return Values.TryGetValue(key, out string[] entry) && entry.Length == 2 && entry[0] == kind ? entry[1] : null;
+			lock (s_lock)
+				return Values.TryGetValue(key, out string[] entry) && entry.Length == 2 && entry[0] == kind ? entry[1] : null;
 		}
 
 		public static void SetInt(string key, int value)
@@ -102,15 +109,19 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			return Values.ContainsKey(key);
+			lock (s_lock)
+				return Values.ContainsKey(key);
 		}
 
 		public static void Save()
 		{
-			if (s_values == null)
-				return;
-			Directory.CreateDirectory(Engine.DataFolder);
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(s_values));
+			lock (s_lock)
+			{
+				if (s_values == null)
+					return;
+				Directory.CreateDirectory(Engine.DataFolder);
+				File.WriteAllText(FilePath, JsonSerializer.Serialize(s_values));
+			}
 		}
 	}
 }

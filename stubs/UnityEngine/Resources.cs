@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset. Load reads from UnityEngine.StandIn.Engine.ResourcesFolder:
-// "<path>.json|.txt|.bytes" is a TextAsset; "<path>.prefab" is a text file naming the prefab's component
-// types, one a line, loaded as an inactive template GameObject that Instantiate copies. Anything else is null.
+// "<path>.json|.txt|.bytes" is a TextAsset; "<path>.png" is a Texture2D; "<path>.prefab" is a text file naming
+// the prefab's component types, one a line, loaded as an inactive template GameObject that Instantiate copies.
+// Anything else is null.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,6 +45,8 @@ namespace UnityEngine
 						break;
 				}
 			}
+			if (asset == null && (systemTypeInstance == typeof(Texture2D) || systemTypeInstance == typeof(Object)))
+				asset = LoadAsset(path, ".png");
 			if (asset == null)
 			{
 				// The assets (prefabs, meshes, textures) are not part of the scripts: the request and
@@ -70,6 +73,12 @@ namespace UnityEngine
 			if (extension == ".prefab")
 			{
 				asset = LoadPrefab(name, File.ReadAllLines(file));
+			}
+			else if (extension == ".png")
+			{
+				var texture = new Texture2D(2, 2, TextureFormat.RGBA32, false) { name = name };
+				texture.LoadImage(File.ReadAllBytes(file));
+				asset = texture;
 			}
 			else
 			{

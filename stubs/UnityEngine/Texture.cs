@@ -1,5 +1,8 @@
 // Stand-in for UnityEngine.Texture and Texture2D: a width x height store of pixels (row 0 at the
 // bottom). Reads outside the texture wrap around, as with the engine's default Repeat wrap mode.
+// LoadImage decodes PNG and JPEG data through StbImageSharp.
+using StbImageSharp;
+
 namespace UnityEngine
 {
 	public class Texture : Object
@@ -80,10 +83,33 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>The stand-in decodes no image files: it answers false and keeps the texture as it is.</summary>
+		/// <summary>
+		/// Decodes the image into the texture, resized to the image's size; rows are flipped, since
+		/// the file's first row is the top. Data that is no image answers false and changes nothing.
+		/// </summary>
 		public bool LoadImage(byte[] data)
 		{
-			return false;
+			ImageResult image;
+			try
+			{
+				image = ImageResult.FromMemory(data, ColorComponents.RedGreenBlueAlpha);
+			}
+			catch (System.Exception)
+			{
+				return false;
+			}
+			_width = image.Width;
+			_height = image.Height;
+			_pixels = new Color[_width * _height];
+			for (int y = 0; y < _height; y++)
+			{
+				for (int x = 0; x < _width; x++)
+				{
+					int i = ((_height - 1 - y) * _width + x) * 4;
+					_pixels[y * _width + x] = new Color32(image.Data[i], image.Data[i + 1], image.Data[i + 2], image.Data[i + 3]);
+				}
+			}
+			return true;
 		}
 
 		private static int Wrap(int value, int size)

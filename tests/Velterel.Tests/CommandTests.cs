@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using strange.extensions.context.api;
 using strange.extensions.mediation.impl;
 using strange.extensions.dispatcher.eventdispatcher.api;
@@ -25,7 +27,7 @@ using Xunit;
 /// prefabs here, so MainView's load of one throws, as Unity's would; the events before it are
 /// recorded.
 /// </summary>
-public class CommandTests
+public class CommandTests : IDisposable
 {
 	/// <summary>
 	/// A view that starts before the context, so the context injects it before START and it hears
@@ -60,6 +62,11 @@ public class CommandTests
 	public CommandTests()
 	{
 		CoreRig.Fresh();
+	}
+
+	public void Dispose()
+	{
+		Engine.WebFolder = null;
 	}
 
 	/// <summary>Builds the scene objects as the host does and runs the first frame: the context starts.</summary>
@@ -413,9 +420,10 @@ public class CommandTests
 		Assert.DoesNotContain(crossApp, Engine.Log);
 	}
 
-	// J40
+	// J40: offline nothing is asked for; online the newer files and versions are saved, the next start
+	// reads the new table and asks only for the versions.
 	[Fact]
-	public void OfflineContentUpdateDownloadsAndWritesNothingAndTheStartGoesOn()
+	public void ContentUpdateSavesNewerFilesAndVersionsAndOfflineWritesNothing()
 	{
 		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
 		Engine.Run(1f);
@@ -425,6 +433,66 @@ public class CommandTests
 		Assert.Equal(new[] { "PlayerPrefs.json" }, Directory.GetFiles(Engine.DataFolder).Select(Path.GetFileName));
 		Assert.False(PlayerPrefs.HasKey("localization_version"));
 		Assert.NotNull(GameObject.Find("Main View"));
+
+		CoreRig.Fresh();
+		Engine.WebFolder = Path.Combine(Engine.DataFolder, "..", Path.GetFileName(Engine.DataFolder) + "-web");
+		Directory.CreateDirectory(Path.Combine(Engine.WebFolder, "www.example.com"));
+		const string cdn = "cdn.example/ABCToylandIOS/";
+		CoreRig.Web(cdn + "versions_data.json", Encoding.UTF8.GetBytes("{\"localization_version\": 2, \"notifications_version\": 1.5}"));
+		CoreRig.Web(cdn + "localization.json", Encoding.UTF8.GetBytes("{\"localization\": [{\"id\": \"Hello\", \"en_us\": \"Hello\", \"en_uk\": \"Hello\", \"po\": \"Olá\", \"ge\": \"Hallo\", \"fr\": \"Bonjour\", \"sp_1\": \"Hola\", \"sp_2\": \"Hola\", \"it\": \"Ciao\"}]}"));
+		CoreRig.Web(cdn + "notifications.json", Encoding.UTF8.GetBytes("{\"RateUs\": \"2\"}"));
+		var files = new[] { "localization.json", "crossofferimage.png", "featured_image_0.png", "featured_image_1.png", "featured_image_2.png", "FR_video.mp4" };
+		foreach (var file in files.Skip(1))
+		{
+			CoreRig.Web(cdn + file, Encoding.UTF8.GetBytes(file));
+		}
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		Engine.Run(1f);
+		// The files are written on threads of their own.
+		Assert.True(SpinWait.SpinUntil(() => files.All(f => File.Exists(Path.Combine(Engine.DataFolder, f)) && new FileInfo(Path.Combine(Engine.DataFolder, f)).Length > 0), 5000));
+		Assert.Equal("crossofferimage.png", File.ReadAllText(Path.Combine(Engine.DataFolder, "crossofferimage.png")));
+		Assert.Equal((2f, 1.5f), (PlayerPrefs.GetFloat("localization_version", 0f), PlayerPrefs.GetFloat("notifications_version", 0f)));
+		Assert.Equal("{\"RateUs\": \"2\"}", PlayerPrefs.GetString("notifications_dates_config"));
+
+		Engine.Reset();
+		((IUsersModel)new UsersModel()).GetUsers().Clear();
+		Boot((int)LocalizationLanguage.French, 2, new User("Ann", 5, 0));
+		Engine.Run(1f);
+		Assert.Equal("Bonjour", LocalizationModel.GetStringFor("Hello"));
+		Assert.Equal(new[] { "DownloadFileByUrl - https://" + cdn + "versions_data.json" }, Engine.Log.Where(line => line.StartsWith("DownloadFileByUrl")));
+	}
+
+	// J33: the fetched promo is parsed, the session counted and the other app tagged as not installed;
+	// the pre-menu's end shows the promo's image, and Download goes through the host's gate to its URL.
+	[Fact]
+	public void RemotePromoShowsAtThePremenuEndAndDownloadOpensItsUrlAfterTheGate()
+	{
+		Engine.WebFolder = Path.Combine(Engine.DataFolder, "..", Path.GetFileName(Engine.DataFolder) + "-web");
+		CoreRig.Web("remote_config.json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string>
+		{
+			{ "promo_ids_unity", "1" }, { "promo_package_1", "com.example.other" }, { "promo_url_1", "https://store.example/other" },
+			{ "promo_image_1", "https://promo.example/other.png?size=6" }, { "promo_events_1", "1_abrir" },
+			{ "promo_unity_session_key", "s1" }, { "promo_unity_tagapps", "com.example.other" },
+		})));
+		CoreRig.Web("promo.example/other.png", CoreRig.Png(6, 5, (x, y) => y == 0 ? new Color32(255, 0, 0, 255) : new Color32(0, 0, 255, 255)));
+		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
+		// The fetch's continuation runs on a worker thread; tagging the apps is its last step.
+		Assert.True(SpinWait.SpinUntil(() => { lock (Engine.Log) return Engine.Log.Contains("[Push] tag installed_com.example.other=False"); }, 5000));
+		Assert.Contains("* < PromoId: 1, sessionCount: 1, evenType: OPEN >", Engine.Log);
+		Assert.Equal(1, PlayerPrefs.GetInt("s1"));
+
+		Send(GameCoverEvent.Finished);
+		Engine.Run(1f);
+		var promo = GameObject.Find("CrossPromoManager");
+		var texture = (Texture2D)promo.GetComponentInChildren<RawImage>().texture;
+		Assert.Equal((6, 5, Color.red, new Color(0f, 0f, 1f, 1f)), (texture.width, texture.height, texture.GetPixel(0, 0), texture.GetPixel(5, 4)));
+		Assert.Equal(1f, promo.GetComponent<CanvasGroup>().alpha);
+		Assert.Contains("[FirebaseAnalytics] LogEvent Popup_CrossPromo action=Impression-1, label=1_abrir", Engine.Log);
+
+		// The main menu's gate, passed, opens the promo's URL.
+		CrossPromoManager.Instance.m_OnParentalGateMustOpen += CrossPromoManager.Instance.OpenPromoURL;
+		promo.transform.Find("DownloadBtn").GetComponent<Button>().onClick.Invoke();
+		Assert.Contains("Application.OpenURL: https://store.example/other", Engine.Log);
 	}
 
 	// J41: both parameters join in GA's action and go apart to Flurry; a second one alone is dropped.

@@ -19,6 +19,31 @@ internal static class CoreRig
 		((IUsersModel)new UsersModel()).GetUsers().Clear();
 	}
 
+	/// <summary>A PNG of the given size; pixel(x, y) counts rows from the bottom, as Texture2D does.</summary>
+	public static byte[] Png(int width, int height, Func<int, int, Color32> pixel)
+	{
+		var data = new byte[width * height * 4];
+		for (int y = 0; y < height; y++)
+		{
+			for (int x = 0; x < width; x++)
+			{
+				Color32 c = pixel(x, y);
+				new[] { c.r, c.g, c.b, c.a }.CopyTo(data, ((height - 1 - y) * width + x) * 4);
+			}
+		}
+		var png = new MemoryStream();
+		new StbImageWriteSharp.ImageWriter().WritePng(data, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
+		return png.ToArray();
+	}
+
+	/// <summary>Writes a file of the folder that stands in for the web: &lt;host&gt;/&lt;path&gt; of a URL.</summary>
+	public static void Web(string path, byte[] content)
+	{
+		var file = Path.Combine(Engine.WebFolder, path);
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllBytes(file, content);
+	}
+
 	public static void SaveUsers(params User[] users)
 	{
 		IUsersModel model = new UsersModel();

@@ -113,6 +113,37 @@ public class ToolsTests
 		Assert.Equal(37f / 9f, corner["yC"], 0.001f);
 	}
 
+	// J47: a click parses each sprite of the atlas (rows counted from the atlas's top) into a mesh of its
+	// shape's colour, written as <sprite>.json in the working directory.
+	[Fact]
+	public void ParsingTesterWritesAMeshFilePerAtlasSprite()
+	{
+		Engine.ResourcesFolder = Path.Combine(Engine.DataFolder, "Resources");
+		var atlas = Path.Combine(Engine.ResourcesFolder, BoneAnimations.CarsDirectory + "PinkCar/texture");
+		Directory.CreateDirectory(Path.GetDirectoryName(atlas));
+		File.WriteAllBytes(atlas + ".png", CoreRig.Png(16, 32, (x, y) => x < 4 || x > 11 || y % 16 < 4 || y % 16 > 11 ? new Color32(0, 0, 0, 0) : y >= 16 ? new Color32(255, 0, 0, 255) : new Color32(0, 0, 255, 255)));
+		File.WriteAllText(atlas + ".json", "{\"SubTexture\": [{\"name\": \"top\", \"x\": 0, \"y\": 0, \"width\": 16, \"height\": 16}, {\"name\": \"bottom\", \"x\": 0, \"y\": 16, \"width\": 16, \"height\": 16}]}");
+		new GameObject("Tester").AddComponent<TextureParsingTester>();
+		var workingDirectory = Environment.CurrentDirectory;
+		Environment.CurrentDirectory = Engine.DataFolder;
+		try
+		{
+			InputState.MouseButtonsDown.Add(0);
+			Engine.Step();
+		}
+		finally
+		{
+			Environment.CurrentDirectory = workingDirectory;
+		}
+
+		foreach (var (sprite, blue) in new[] { ("top", 0.0), ("bottom", 1.0) })
+		{
+			var mesh = (Dictionary<string, object>)Com.Norbenia.Utils.Json.Deserialize(new StringReader(File.ReadAllText(Path.Combine(Engine.DataFolder, sprite + ".json"))));
+			Assert.NotEmpty((List<object>)mesh["t"]);
+			Assert.All((List<object>)mesh["c"], c => Assert.Equal(blue, Convert.ToDouble(((Dictionary<string, object>)c)["b"])));
+		}
+	}
+
 	// J48: meshes -> data -> JSON -> atlas data -> one mesh with each submesh's colour and level depth.
 	[Fact]
 	public void ColoredMeshesSurviveAJsonRoundTrip()
