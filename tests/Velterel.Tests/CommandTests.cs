@@ -119,6 +119,12 @@ public class CommandTests : IDisposable
 		return new User((string)list[index]);
 	}
 
+	/// <summary>Waits for a line that the Remote Config fetch's continuation logs from a worker thread.</summary>
+	private static bool LoggedSoon(string line)
+	{
+		return SpinWait.SpinUntil(() => { lock (Engine.Log) return Engine.Log.Contains(line); }, 5000);
+	}
+
 	/// <summary>Dispatches as a view would; the missing screen or popup prefab ends the chain.</summary>
 	private void Send(object evt, object data = null)
 	{
@@ -476,8 +482,8 @@ public class CommandTests : IDisposable
 		})));
 		CoreRig.Web("promo.example/other.png", CoreRig.Png(6, 5, (x, y) => y == 0 ? new Color32(255, 0, 0, 255) : new Color32(0, 0, 255, 255)));
 		Boot((int)LocalizationLanguage.French, 1, new User("Ann", 5, 0));
-		// The fetch's continuation runs on a worker thread; tagging the apps is its last step.
-		Assert.True(SpinWait.SpinUntil(() => { lock (Engine.Log) return Engine.Log.Contains("[Push] tag installed_com.example.other=False"); }, 5000));
+		// Tagging the apps is the fetch continuation's last step.
+		Assert.True(LoggedSoon("[Push] tag installed_com.example.other=False"));
 		Assert.Contains("* < PromoId: 1, sessionCount: 1, evenType: OPEN >", Engine.Log);
 		Assert.Equal(1, PlayerPrefs.GetInt("s1"));
 
@@ -529,8 +535,7 @@ public class CommandTests : IDisposable
 		CrossPromoModel.MarkAsWasClosedCurrentSession();
 		Assert.False(CrossPromoModel.IsMoreTabNeedShown());
 
-		Engine.Run(1f);
-		Assert.Contains("Fetch failed for unknown reason", Engine.Log);
+		Assert.True(LoggedSoon("Fetch failed for unknown reason"));
 		var promo = CrossPromoManager.Instance;
 		Assert.False(promo.CheckOpenCondition() || promo.CheckCloseCondition() || promo.CheckPurchaseCondition() || promo.CheckParentGateCondition());
 	}
