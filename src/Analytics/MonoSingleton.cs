@@ -9,14 +9,14 @@ namespace Analytics
 	public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 	{
 	    private static T s_Instance;        // Our instance to allow this script to be called without a direct connection.
-	    private static bool s_IsDestroyed;  // For preventing a new instance to be created after destruction of original
+	    private static bool s_IsDestroyed;  // For preventing a new instance to be created once the application is quitting
 
 	    public static T Instance
 	    {
 	        get
 	        {
-	            // Once any instance has been destroyed, the getter returns null for the rest of
-	            // the run rather than recreating one during shutdown.
+	            // Once the application is quitting, the getter returns null rather than
+	            // recreating an instance during shutdown.
 	            if (s_IsDestroyed)
 	                return null;
 
@@ -38,15 +38,15 @@ namespace Analytics
 	        }
 	    }
 
-	    // When applications quits, destroy instance
+	    // When the instance is destroyed, forget it
 	    protected virtual void OnDestroy()
 	    {
-	        if (s_Instance)
-	            Destroy(s_Instance);
+	        if (s_Instance == this)
+	            s_Instance = null;
+	    }
 
-	        s_Instance = null;
-	        // The flag is static and never reset, so destroying any instance disables Instance for
-	        // every later caller.
+	    protected virtual void OnApplicationQuit()
+	    {
 	        s_IsDestroyed = true;
 	    }
 	}
