@@ -94,6 +94,8 @@ namespace Velterel.CrossPromo {
 		private bool m_UserWantsToQuit = false;
 		private bool m_AlreadyLaunched = false;
 
+		private volatile System.Threading.Tasks.Task m_FetchedTask;
+
 		void Awake () {
 			// Only the first instance registers itself. Later copies skip setup but still run
 			// OnDestroy, which touches the button references.
@@ -126,9 +128,9 @@ namespace Velterel.CrossPromo {
 			m_CurrentSessionCountKey = PlayerPrefs.GetString(LOCAL_SESSION_KEY);
 			Debug.Log("> m_CurrentSessionCountKey: " + m_CurrentSessionCountKey);
 			System.Threading.Tasks.Task fetchTask = FirebaseRemoteConfig.FetchAsync(TimeSpan.Zero);
-			// ContinueWith may run the callback off the main thread, and everything after it,
-			// including PlayerPrefs writes, runs there.
-			fetchTask.ContinueWith(OnParametersFetched);
+			// ContinueWith may run the callback off the main thread, so it only hands the task
+			// to Update, which applies the parameters on the main thread.
+			fetchTask.ContinueWith(task => { m_FetchedTask = task; });
 		}
 
 		void SaveSession() {
@@ -360,6 +362,12 @@ namespace Velterel.CrossPromo {
 
 				// On a download error the pop-up is not shown, but the show-once flag was already
 				// saved by the caller, so that promo is not retried.
+				if (m_UserWantsToQuit) {
+					m_UserWantsToQuit = false;
+					if (m_OnUserWantsToQuit != null) {
+						m_OnUserWantsToQuit();
+					}
+				}
 				yield break;
 			}
 		
@@ -386,6 +394,12 @@ namespace Velterel.CrossPromo {
 		}
 
 		void Update() {
+			System.Threading.Tasks.Task fetched = m_FetchedTask;
+			if (fetched != null) {
+				m_FetchedTask = null;
+				OnParametersFetched(fetched);
+			}
+
 			if (m_IsInitialized) {
 				if (m_HasDelayedOpen) {
 					// A request made before initialization is replayed only if setup finishes
@@ -587,7 +601,7 @@ namespace Velterel.CrossPromo {
 							m_CurrentEvent = ev;
 							StartCoroutine (DownloadImageAndShow (m_ImageURLs [ev.promoId], m_PromoURLs [ev.promoId]));
 							// If the image download fails, Hide never runs, so the quit request
-							// stays pending until a later pop-up closes.
+							// is raised by DownloadImageAndShow instead.
 							m_UserWantsToQuit = true;
 							return true;
 						}
