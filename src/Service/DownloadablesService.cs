@@ -29,7 +29,7 @@ namespace Velterel.Service
         var colorBehindVideo = Color.white;
         var mode = FullScreenMovieControlMode.Full;
         var scaleMode = FullScreenMovieScalingMode.AspectFill;
-        Handheld.PlayFullScreenMovie(savePath, colorBehindVideo, mode, scaleMode);
+        Handheld.PlayFullScreenMovie(fileUrl, colorBehindVideo, mode, scaleMode);
 
         UsersModel.MarkVideoAsPlayed();
       }
