@@ -320,13 +320,13 @@ public class Stencil : MonoBehaviour {
 		//Jump
 		sequence.Insert(0.1f, go.transform.DOLocalMoveY(go.transform.localPosition.y + 2, 0.5f).SetEase(Ease.Linear));
 		sequence.Insert(0.1f, go.transform.DOLocalRotate(new Vector3(0, 0, 60), 0.5f).SetEase(Ease.Linear));
-		sequence.Insert(0.6f, go.transform.DOLocalMoveY(go.transform.localPosition.y - 2, 0.5f).SetEase(Ease.Linear));
+		sequence.Insert(0.6f, go.transform.DOLocalMoveY(go.transform.localPosition.y, 0.5f).SetEase(Ease.Linear));
 		sequence.Insert(0.6f, go.transform.DOLocalRotate(new Vector3(0,0,0), 0.5f).SetEase(Ease.Linear));
 
 		//Jump
 		sequence.Insert(1.1f, go.transform.DOLocalMoveY(go.transform.localPosition.y + 2, 0.5f).SetEase(Ease.Linear));
 		sequence.Insert(1.1f, go.transform.DOLocalRotate(new Vector3(0, 0, 60), 0.5f).SetEase(Ease.Linear));
-		sequence.Insert(1.6f, go.transform.DOLocalMoveY(go.transform.localPosition.y - 2, 0.5f).SetEase(Ease.Linear));
+		sequence.Insert(1.6f, go.transform.DOLocalMoveY(go.transform.localPosition.y, 0.5f).SetEase(Ease.Linear));
 		sequence.Insert(1.6f, go.transform.DOLocalRotate(new Vector3(0,0,0), 0.5f).SetEase(Ease.Linear));
 
 		sequence.SetEase(Ease.Linear);
