@@ -140,21 +140,13 @@ public class TextureParser
                     }
                     else
                     {
-                        if (!AreColorsSimilar(pixel, currentGroupColor) || i == texture.width - 1)
+                        if (!AreColorsSimilar(pixel, currentGroupColor))
                         {
-                            // A matching pixel in the last column belongs to the run, which then
-                            // ends one past it.
-                            int runEnd = i;
-                            if (AreColorsSimilar(pixel, currentGroupColor))
-                            {
-                                ++currentLineLength;
-                                ++runEnd;
-                            }
                             if (currentLineLength > 0)
                             {
-                                // The start is recovered from the run's end. A run opened at
+                                // The start is recovered from the current index. A run opened at
                                 // x=3 and ended at x=6 has length 3 and start 6-3=3.
-                                groupLinesDataArray.Add(new Vector3(runEnd - currentLineLength, j, currentLineLength));
+                                groupLinesDataArray.Add(new Vector3(i - currentLineLength, j, currentLineLength));
                             }
                             currentLineLength = 0;
                             // данные для строки хранятся в виде вектора (Vector3(x, y, z)), x - начальная координата X
@@ -164,6 +156,9 @@ public class TextureParser
                             ++currentLineLength;
                     }
                 }
+                // A run still open at the row's end reaches the last column.
+                if (currentLineLength > 0)
+                    groupLinesDataArray.Add(new Vector3(texture.width - currentLineLength, j, currentLineLength));
             }
             // The default Color marks that this pass adopted no new colour.
             if (currentGroupColor == new Color())
