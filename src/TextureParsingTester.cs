@@ -222,7 +222,7 @@ public class TextureParsingTester : MonoBehaviour {
         for (int i = 0; i < vertices.Length; i++) {
             // Moves to the next source mesh once the running index passes the current mesh's
             // length.
-            if (!meshes[j] || meshes[j].vertices.Length <= i - lastMeshesVertexesCount) {
+            while (!meshes[j] || meshes[j].vertices.Length <= i - lastMeshesVertexesCount) {
                 lastMeshesVertexesCount += meshes[j].vertices.Length;
                 j++;
             }
@@ -234,7 +234,7 @@ public class TextureParsingTester : MonoBehaviour {
         lastMeshesVertexesCount = 0;
 
         for (int i = 0; i < indices.Length; i++) {
-            if (!meshes[j] || meshes[j].triangles.Length <= i - lastMeshesVertexesCount) {
+            while (!meshes[j] || meshes[j].triangles.Length <= i - lastMeshesVertexesCount) {
                 lastMeshesVertexesCount += meshes[j].triangles.Length;
                 j++;
             }
@@ -246,7 +246,7 @@ public class TextureParsingTester : MonoBehaviour {
         lastMeshesVertexesCount = 0;
 
         for (int i = 0; i < colors.Length; i++) {
-            if (!meshes[j] || meshes[j].colors.Length <= i - lastMeshesVertexesCount) {
+            while (!meshes[j] || meshes[j].colors.Length <= i - lastMeshesVertexesCount) {
                 lastMeshesVertexesCount += meshes[j].colors.Length;
                 j++;
             }
