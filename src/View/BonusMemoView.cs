@@ -363,7 +363,7 @@ namespace Velterel.View
                 {
                     for (int i = 0; i < memoButtons.Count; i++)
                     {
-                        if (hit.collider == memoButtons[i].buttonCollider && memoButtons[i].isActive)
+                        if (hit.collider == memoButtons[i].buttonCollider && memoButtons[i].isActive && !(turnedLettersCounter > 0 && i == lastTurnedLetterIndex))
                         {
                             memoButtons[i].TurnLetter();
 
@@ -436,6 +436,8 @@ namespace Velterel.View
 
             SoundService.PlaySound("sfx_memory_game_success_0" + UnityEngine.Random.Range(1, 3).ToString());
 
+            memoButtons[lastTurnedLetterIndex].isActive = false;
+            memoButtons[secondElementIndex].isActive = false;
             memoButtons[lastTurnedLetterIndex].PlaySuccessAnimation();
             memoButtons[secondElementIndex].PlaySuccessAnimation();
 
