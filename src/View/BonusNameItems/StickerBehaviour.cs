@@ -56,6 +56,7 @@ namespace Velterel.View.BonusNameItems
 			// It starts out dragging so that a fresh sticker follows the finger that spawned it,
 			// provided it is active.
 			_isDragging = true;
+			_lastPosition = TouchUtil.GetTouchPosition();
 		}
 		
 		public void Deactivate()
@@ -141,7 +142,7 @@ namespace Velterel.View.BonusNameItems
 		
 		private void CheckZoomAndRotate ()
 		{
-			if( Input.touchPressureSupported )
+			if( Input.touchPressureSupported && IsActived )
 			{
 				if( Input.touchCount > 0 )
 				{
