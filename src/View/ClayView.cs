@@ -795,10 +795,12 @@ namespace Velterel.View
                 TweenStencilToClosestPosition();
             }
             else 
-            if(stencilSequence != null)
             {
                 SoundService.PlaySound("sfx_clay_game_move_ruler_0"+ UnityEngine.Random.Range(1, 3), Velterel.Service.SoundService.SoundType.SFX, 1, true);
-                stencilSequence.Kill();
+                if(stencilSequence != null)
+                {
+                    stencilSequence.Kill();
+                }
                 startStencilDragValue = Camera.main.ScreenToWorldPoint(TouchUtil.GetTouchPosition());
                 startStencilPosition = stencil.transform.localPosition;
                 // This value comes from the stencil's rotation, not the cogwheel's, but it is used
