@@ -48,14 +48,14 @@ namespace Velterel.View.Components
         }
 
         /// <summary>
-        /// Requires colors32 to be at least as long as vertices; a mesh with no vertex colours
-        /// would index out of range.
+        /// Vertices without a matching entry in colors32, such as on a mesh with no vertex colours,
+        /// use the graphic colour untinted.
         /// </summary>
         private void AddVertices(VertexHelper vh, Vector3[] vertices, Color32[] colors32, float neededScale)
         {            
             for (var i = 0; i < vertices.Length; i++)
             {
-                vh.AddVert(neededScale * vertices[i], color * colors32[i], Vector2.zero);
+                vh.AddVert(neededScale * vertices[i], color * (i < colors32.Length ? (Color)colors32[i] : Color.white), Vector2.zero);
             }
         }
 
