@@ -171,7 +171,7 @@ namespace Velterel.View {
 				
 				_armatures.Add(smokeArmature);
 				
-				String animName = BoneAnimations.MetaData.GetFor(BoneAnimations.Names.OutroSplash).BaseAnimationName;
+				String animName = BoneAnimations.MetaData.GetFor(BoneAnimations.Names.OutroSmoke).BaseAnimationName;
 				smokeArmature.GoFirstFrame(animName);
 				smokeArmature.Animation.GotoAndPlay(animName);
 				smokeArmature.Animation.OnComplete = () => {
