@@ -156,7 +156,7 @@ namespace Velterel.View.MainMenuItems
 
 		/// <summary>
 		/// Slides both flaps back behind the base and returns the scale to 1. The gift is hidden
-		/// during the motion and only shown again once it completes.
+		/// during the motion and only shown again once it completes, if the name game is unplayed.
 		/// </summary>
 		public void Shrink()
 		{
@@ -185,7 +185,7 @@ namespace Velterel.View.MainMenuItems
 			{
 				transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -1f);
 
-				if (_giftLetter != null)
+				if (_giftLetter != null && !UsersModel.HasUserPlayedNameGame())
 				{
 					_giftLetter.Show();
 				}
