@@ -37,7 +37,7 @@ namespace Velterel.View.MainMenuManagers
         /// </summary>
         private int _firstPikeIndex = 0;
         private int _lastPikeIndex = 1;
-        bool _pikesWasChanged = false;
+        bool _pikesWasChanged = true;
         private bool _playingSound = false;
         private int _firstPikeSoundIndex = 0;
         private int _lastPikeSoundIndex = 1;
