@@ -103,7 +103,10 @@ namespace Velterel.View
                 FadeOutCurrentViewUI();
                 CreateUIScreenIfMust(uiPrefabPath, parameters, true);
                 CreateNonUIScreenIfMust(nonUIPrefabPath, parameters);
-                FadeInCurrentViewUI();
+                if (_currentViewUI != null)
+                {
+                    FadeInCurrentViewUI();
+                }
             }
             else
             {
@@ -113,7 +116,7 @@ namespace Velterel.View
                 DestroyCurrentViews(Config.FadingDuration);
                 CreateUIScreenIfMust(uiPrefabPath, parameters, false);
                 CreateNonUIScreenIfMust(nonUIPrefabPath, parameters);
-                if (hasOldScreen)
+                if (hasOldScreen && _currentViewUI != null)
                 {
                     FadeInCurrentViewUI();
                 }
