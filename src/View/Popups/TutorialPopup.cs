@@ -35,6 +35,7 @@ namespace Velterel.View.Popups
 		Vector2 _lastTouch;
 		float _lastChangeStepTime;
 		bool _interactionWasMade;
+		bool _isClosing;
         Action<object> _onFinish;
 
 		void IPopup.Show(Transform gamePopupsRoot, Action<object> OnFinish, object extraData)
@@ -135,6 +136,11 @@ namespace Velterel.View.Popups
 
 		public void OnCloseButtonClicked()
 		{
+			if (_isClosing)
+			{
+				return;
+			}
+			_isClosing = true;
 			UnscaleBackground ();
 		}
 
