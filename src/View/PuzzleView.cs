@@ -457,6 +457,7 @@ namespace Velterel.View
 		private void TweenPieceToClosestPosition()
 		{
 			_isTweenInProcess = true;
+			dragSequence = DOTween.Sequence();
 		
 			// A piece snaps only if both local x and y lie within easyAccuracy/accuracyDifficulty
 			// of zero. With easyAccuracy 2 and accuracyDifficulty 4 the window is ±0.5 on each
