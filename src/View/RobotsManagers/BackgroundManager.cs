@@ -47,8 +47,8 @@ namespace Velterel.View.RobotsManagers
 
 		private void CreateRects()
 		{
-			// All three bands are built with the pivot at the bottom centre. The top band starts
-			// at the top edge and its height runs upward from there.
+			// All three bands are built with the pivot at the top centre. The top band starts
+			// at the top edge and its height runs downward from there.
 			_meshTop = CreateRect("Background Top", 0.66f, ViewValues.ViewHeightHalf, 100f);
 			_meshCenter = CreateRect("Background Center", 0.1f, -ViewValues.ViewHeight * 0.16f, 98f);
 			_meshBottom = CreateRect("Background Bottom", 0.24f, -ViewValues.ViewHeight * 0.26f, 98f);
@@ -60,7 +60,7 @@ namespace Velterel.View.RobotsManagers
 		/// </summary>
 		private Mesh CreateRect(string name, float heightFactor, float y, float z)
 		{
-			var mesh = MeshUtil.CreateQuadMesh(new Vector2(ViewValues.ViewWidth, ViewValues.ViewHeight * heightFactor), new Vector2(0.5f, 0f));
+			var mesh = MeshUtil.CreateQuadMesh(new Vector2(ViewValues.ViewWidth, ViewValues.ViewHeight * heightFactor), new Vector2(0.5f, 1f));
 			var gameObject = new GameObject(name);
 			MeshUtil.ApplyMeshFor(mesh, gameObject, CustomMaterials.OnlyVerticesColorMaterial);
 			gameObject.transform.SetParent(_transformRoot, false);
