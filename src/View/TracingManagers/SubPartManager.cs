@@ -117,6 +117,7 @@ namespace Velterel.View.TracingManagers
                     {
                         if ((_waypoints[0] - _waypoints[1]).magnitude < 0.5f)
                         {
+                            _actived = false;
                             OnPointAdded(_waypoints[_waypoints.Count - 1]);
                             OnSuccess();
                         }
