@@ -157,7 +157,10 @@ namespace Velterel.View.TracingPainters
 
 						// Clouds are drawn again on top, so the flashing stripes do not cover
 						// them.
-						AddClouds(meshAnimated);
+						if (_splineCalculator.NumPoints > 1)
+						{
+								AddClouds(meshAnimated);
+						}
 
 						MeshUtil.ApplyFor(_meshAnimated, meshAnimated);
 				}
