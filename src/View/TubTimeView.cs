@@ -372,6 +372,15 @@ namespace Velterel.View
                     return;
                 }
             }
+            // The limits are checked only once a row has been emitted, since the level clock starts then.
+            if (_emitedLinesCount > 0)
+            {
+                CheckGameFinish();
+                if (_isFinished)
+                {
+                    return;
+                }
+            }
             // The shuffled positions guarantee that bubbles in one row never share a toy, which is
             // why _emitCount can be at most three.
             List<int> positionsList = FormIndexesList();
