@@ -148,8 +148,8 @@ namespace Velterel.View.Utils
         }
 
         /// <summary>
-        /// Shared panel fade. The group is non-interactable while fading and always becomes
-        /// interactable at the end, including after a fade to 0.
+        /// Shared panel fade. The group is non-interactable while fading and becomes
+        /// interactable at the end only if the final alpha is above 0.
         /// </summary>
         private static IEnumerator FadingCoroutine(CanvasGroup canvasGroup, int alphaFrom, int alphaTo, float time, float delay)
         {
@@ -168,7 +168,7 @@ namespace Velterel.View.Utils
             }
             // The last frame inside the loop has t below 1, so the exact end value is set here.
             canvasGroup.alpha = alphaTo;
-            canvasGroup.interactable = true;
+            canvasGroup.interactable = alphaTo > 0;
         }
         #endregion
     }
