@@ -153,10 +153,10 @@ namespace dorriRia.Tools
         /// </summary>
         private static Texture2D CreateTextureForCurrentColorGroup(Dictionary<string, int> data, Texture2D mainTexture, int size = 6)
         {
-            // Width and height are max minus min, not pixel counts. A box from x = 3 to x = 15
-            // gives width 12.
-            int width = data[maxX] - data[minX];
-            int height = data[maxY] - data[minY];
+            // Width and height are pixel counts, with both box bounds included. A box from x = 3
+            // to x = 15 gives width 13.
+            int width = data[maxX] - data[minX] + 1;
+            int height = data[maxY] - data[minY] + 1;
             // Width is rounded up first, then height. Example with size 6: width 13 becomes 18 and
             // height 6 stays 6.
             while (true)
