@@ -50,9 +50,7 @@ namespace Velterel.View.OutroManagers
             armature.Display.UnityTransform.SetParent(_rootTransform, false);
             armature.Display.UnityTransform.localPosition = new Vector3(1f, 0f, -2f);
             _armatures.Add(armature);
-            // The animation name comes from the splash metadata, not the smoke one, so both must
-            // share a base animation name.
-            string animationName = BoneAnimations.MetaData.GetFor(BoneAnimations.Names.OutroSplash).BaseAnimationName;
+            string animationName = BoneAnimations.MetaData.GetFor(BoneAnimations.Names.OutroSmoke).BaseAnimationName;
             armature.GoFirstFrame(animationName);
             armature.Animation.GotoAndPlay(animationName, -1f, -1f, 1f, 0u, null, "sameLayerAndGroup", true, true, true);
             // Once played, the smoke cleans itself up so the view's list and the clock never hold
