@@ -679,9 +679,8 @@ namespace dorriRia.Tools
                             if (mainColor == new Color())
                                 continue;
 
-                            // A run ends at the first dissimilar pixel or at the last column. The
-                            // pixel in the last column itself is not counted.
-                            if (!AreColorsSimilar(currColor, mainColor) || j == texture.width - 1)
+                            // A run ends at the first dissimilar pixel or at the row's end.
+                            if (!AreColorsSimilar(currColor, mainColor))
                             {
                                 if (pixelsWidth > minRecognizablePixelsWidth)
                                 {
@@ -697,6 +696,8 @@ namespace dorriRia.Tools
                             }
                         }
                     }
+                    if (pixelsWidth > minRecognizablePixelsWidth)
+                        lineData.Add(new Vector3(texture.width - pixelsWidth, i, pixelsWidth));
                 }
 
                 if (mainColor == new Color())
