@@ -2,13 +2,11 @@
 // that stands in for the web (UnityEngine.StandIn.Engine.WebFolder): a fetch reads the JSON object
 // remote_config.json at its top (string values by key) and then reports LastFetchStatus.Success;
 // ActivateFetched makes those values the ones GetValue answers (empty for an unknown key). With no
-// such file the fetch ends in Failure (reason Error), as offline. Info is the outcome of the latest
-// fetch of the calling flow, so a fetch's continuation, which runs on a worker thread, reads its own.
+// such file the fetch ends in Failure (reason Error), as offline.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine.StandIn;
 
@@ -36,8 +34,6 @@ namespace Firebase.RemoteConfig
         public DateTime FetchTime { get; internal set; }
 
         public DateTime ThrottledEndTime { get; }
-
-        internal Dictionary<string, string> Fetched;
     }
 
     public class ConfigValue
@@ -52,44 +48,42 @@ namespace Firebase.RemoteConfig
 
     public static class FirebaseRemoteConfig
     {
-        private static readonly AsyncLocal<ConfigInfo> _info = new AsyncLocal<ConfigInfo>();
+        private static readonly ConfigInfo _info = new ConfigInfo { LastFetchStatus = LastFetchStatus.Pending };
+        private static Dictionary<string, string> _fetched;
         private static Dictionary<string, string> _active = new Dictionary<string, string>();
 
         public static ConfigInfo Info
         {
-            get { return _info.Value ?? new ConfigInfo { LastFetchStatus = LastFetchStatus.Pending }; }
+            get { return _info; }
         }
 
         /// <summary>Completes at once, with the values of remote_config.json or, with none, failed.</summary>
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
             string file = Engine.WebFolder == null ? null : Path.Combine(Engine.WebFolder, "remote_config.json");
-            var info = new ConfigInfo();
             if (file != null && File.Exists(file))
             {
-                info.Fetched = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file));
-                info.LastFetchStatus = LastFetchStatus.Success;
-                info.FetchTime = DateTime.Now;
+                _fetched = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file));
+                _info.LastFetchStatus = LastFetchStatus.Success;
+                _info.FetchTime = DateTime.Now;
             }
             else
             {
-                info.LastFetchStatus = LastFetchStatus.Failure;
-                info.LastFetchFailureReason = FetchFailureReason.Error;
+                _info.LastFetchStatus = LastFetchStatus.Failure;
+                _info.LastFetchFailureReason = FetchFailureReason.Error;
             }
-            _info.Value = info;
             return Task.CompletedTask;
         }
 
         /// <summary>False when nothing new was fetched.</summary>
         public static bool ActivateFetched()
         {
-            ConfigInfo info = Info;
-            if (info.Fetched == null)
+            if (_fetched == null)
             {
                 return false;
             }
-            _active = info.Fetched;
-            info.Fetched = null;
+            _active = _fetched;
+            _fetched = null;
             return true;
         }
 

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.PlayerPrefs: a key/value store kept in the file PlayerPrefs.json in
-// UnityEngine.StandIn.Engine.DataFolder, written on every change so a later start sees it. Calls are
-// locked, since the game also uses it from worker threads (the Remote Config fetch's continuation).
+// UnityEngine.StandIn.Engine.DataFolder, written on every change so a later start sees it.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -15,7 +14,6 @@ namespace UnityEngine
 
 		/// <summary>Key to [kind ("int", "float" or "string"), invariant text of the value].</summary>
 		private static Dictionary<string, string[]> s_values;
-		private static readonly object s_lock = new object();
 
 		private static string FilePath
 		{
@@ -46,23 +44,18 @@ namespace UnityEngine
 
 		internal static void Unload()
 		{
-			lock (s_lock)
-				s_values = null;
+			s_values = null;
 		}
 
 		private static void Set(string key, string kind, string value)
 		{
-			lock (s_lock)
-			{
-				Values[key] = new[] { kind, value };
-				Save();
-			}
+			Values[key] = new[] { kind, value };
+			Save();
 		}
 
 		private static string Get(string key, string kind)
 		{
-			lock (s_lock)
-				return Values.TryGetValue(key, out string[] entry) && entry.Length == 2 && entry[0] == kind ? entry[1] : null;
+			return Values.TryGetValue(key, out string[] entry) && entry.Length == 2 && entry[0] == kind ? entry[1] : null;
 		}
 
 		public static void SetInt(string key, int value)
@@ -109,19 +102,15 @@ namespace UnityEngine
 
 		public static bool HasKey(string key)
 		{
-			lock (s_lock)
-				return Values.ContainsKey(key);
+			return Values.ContainsKey(key);
 		}
 
 		public static void Save()
 		{
-			lock (s_lock)
-			{
-				if (s_values == null)
-					return;
-				Directory.CreateDirectory(Engine.DataFolder);
-				File.WriteAllText(FilePath, JsonSerializer.Serialize(s_values));
-			}
+			if (s_values == null)
+				return;
+			Directory.CreateDirectory(Engine.DataFolder);
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(s_values));
 		}
 	}
 }

@@ -119,10 +119,11 @@ public class CommandTests : IDisposable
 		return new User((string)list[index]);
 	}
 
-	/// <summary>Waits for a line that the Remote Config fetch's continuation logs from a worker thread.</summary>
+	/// <summary>Runs frames until a line is logged: the Remote Config fetch's continuation, on a worker
+	/// thread, hands its result to the promo's Update.</summary>
 	private static bool LoggedSoon(string line)
 	{
-		return SpinWait.SpinUntil(() => { lock (Engine.Log) return Engine.Log.Contains(line); }, 5000);
+		return SpinWait.SpinUntil(() => { Engine.Step(); lock (Engine.Log) return Engine.Log.Contains(line); }, 5000);
 	}
 
 	/// <summary>Dispatches as a view would; the missing screen or popup prefab ends the chain.</summary>
