@@ -477,8 +477,10 @@ public class CommandTests : IDisposable
 		Engine.WebFolder = Path.Combine(Engine.DataFolder, "..", Path.GetFileName(Engine.DataFolder) + "-web");
 		CoreRig.Web("remote_config.json", Encoding.UTF8.GetBytes(System.Text.Json.JsonSerializer.Serialize(new Dictionary<string, string>
 		{
-			{ "promo_ids_unity", "1" }, { "promo_package_1", "com.example.other" }, { "promo_url_1", "https://store.example/other" },
+			{ "promo_ids_unity", "1,2" }, { "promo_package_1", "com.example.other" }, { "promo_url_1", "https://store.example/other" },
 			{ "promo_image_1", "https://promo.example/other.png?size=6" }, { "promo_events_1", "1_abrir" },
+			{ "promo_package_2", "com.example.third" }, { "promo_url_2", "https://store.example/third" },
+			{ "promo_image_2", "https://promo.example/missing.png" }, { "promo_events_2", "0_cerrar" },
 			{ "promo_unity_session_key", "s1" }, { "promo_unity_tagapps", "com.example.other" },
 		})));
 		CoreRig.Web("promo.example/other.png", CoreRig.Png(6, 5, (x, y) => y == 0 ? new Color32(255, 0, 0, 255) : new Color32(0, 0, 255, 255)));
@@ -500,6 +502,14 @@ public class CommandTests : IDisposable
 		CrossPromoManager.Instance.m_OnParentalGateMustOpen += CrossPromoManager.Instance.OpenPromoURL;
 		promo.transform.Find("DownloadBtn").GetComponent<Button>().onClick.Invoke();
 		Assert.Contains("Application.OpenURL: https://store.example/other", Engine.Log);
+
+		// Back on the main menu, once the promo has faded out, takes the close promo; its image can't be
+		// had, and the game still quits.
+		Engine.Run(1f);
+		CrossPromoManager.Instance.m_OnUserWantsToQuit += () => Send(ScreensEvent.WantCloseGame);
+		Assert.True(CrossPromoManager.Instance.CheckCloseCondition());
+		Engine.Run(1f);
+		Assert.Contains("Application.Quit", Engine.Log);
 	}
 
 	// J41: both parameters join in GA's action and go apart to Flurry; a second one alone is dropped.
