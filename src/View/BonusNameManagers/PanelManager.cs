@@ -83,7 +83,7 @@ namespace Velterel.View.BonusNameManagers
 		}
 
 		/// <summary>
-		/// Both quads anchor at the bottom-centre. The border quad is Borders high, and the base
+		/// Both quads hang from their top-centre. The border quad is Borders high, and the base
 		/// quad sits Borders lower and is that much shorter.
 		/// </summary>
 		private void AddBase()

@@ -35,7 +35,7 @@ namespace Velterel.View.RobotsManagers
         private void AddTouch(Armature armature, string name, System.Collections.Generic.List<TouchDispatcher> robotsTouchDispatchers)
         {
             Bounds bounds = armature.GetLocalBounds();
-            // Invisible quad covering the armature's local bounds, anchored at its top-left, so
+            // Invisible quad covering the armature's local bounds, anchored at its bottom-left, so
             // taps anywhere on the robot register.
             GameObject touch = ViewUtil.CreateQuadWith("Touch for " + name, Color.clear, bounds.size.x, bounds.size.y, new Vector2(0, 1));
             touch.AddComponent<MeshCollider>().sharedMesh = touch.GetComponent<MeshFilter>().mesh;

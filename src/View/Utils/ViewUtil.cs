@@ -180,8 +180,9 @@ namespace Velterel.View.Utils
 		}
 
 		/// <summary>
-		/// Builds a unit quad offset by pivot, then sizes it through localScale. Pivot (0,1) puts
-		/// the top-left corner at the origin; (0.5,0.5) centres it.
+		/// Builds a unit quad offset by pivot, then sizes it through localScale. Pivot x counts from
+		/// the left and pivot y from the top: (0,1) puts the bottom-left corner at the origin, (0.5,0)
+		/// the top-centre; (0.5,0.5) centres it.
 		/// </summary>
 		private static GameObject CreateQuad(string name, float width, float height, Vector2 pivot)
 		{
