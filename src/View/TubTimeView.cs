@@ -266,7 +266,7 @@ namespace Velterel.View
         private void CreateBackgroundBubbles()
         {
             var prototype = ViewUtil.CreateSimpleMesh("bgbubble", "Textures/MiniGames/TubTime/tub_part_04", transform);
-            var meshRenderer = (MeshRenderer)prototype.GetComponent<MeshRenderer>();
+            var meshRenderer = prototype.GetComponent<MeshRenderer>();
             float prototypeWidth = meshRenderer.bounds.size.x;
             // The prototype exists only to measure tile width, so it is hidden rather than drawn.
             prototype.SetActive(false);
