@@ -17,8 +17,9 @@ public class TextureDataParser {
     /// <summary>
     /// Each pass of the outer loop picks the first opaque pixel whose colour is not yet used and
     /// collects every horizontal run of that colour. A run is stored as Vector3(start x, row,
-    /// length). The loop ends on the first pass that finds no run, and that pass's empty group is
-    /// removed, so groups[i] always pairs with usedColors[i].
+    /// length). The loop ends on the first pass that finds no new colour, and that pass's empty
+    /// group is removed. A colour seen only as single pixels stays used but loses its empty group
+    /// with its colour, so groups[i] always pairs with usedColors[i].
     /// </summary>
     public static Dictionary<string, object> GetAtlasTexturesData(Texture2D mainTexture) {
         Dictionary<string, object> data = new Dictionary<string, object>();
@@ -97,7 +98,7 @@ public class TextureDataParser {
                 }
             }
 
-            if (founded) {
+            if (founded || endPixel != new Color()) {
                 usedColors.Add(endPixel);
                 groups.Add(new List<Vector3>());
                 index++;
@@ -105,6 +106,13 @@ public class TextureDataParser {
                 index--;
                 groups.RemoveAt(index);
                 end = true;
+            }
+        }
+
+        for (int i = groups.Count - 1; i >= 0; i--) {
+            if (groups[i].Count == 0) {
+                groups.RemoveAt(i);
+                usedColors.RemoveAt(i);
             }
         }
 
@@ -248,9 +256,11 @@ public class TextureDataParser {
                                         if (CanFindPath((int)point.x, (int)point.y, (int)l.x, (int)l.y)) {
                                             lpe = true;
 
+                                            // As above, a row gap starts a new outline for the run.
                                             if (Mathf.Abs(lp - point.y) > 1f) {
                                                 vertices.Add(new List<Vector2>());
                                                 vertices2.Add(new List<Vector2>());
+                                                j = vertices.Count - 1;
                                             }
 
                                             vertices[j].Add(new Vector2(point.x, point.y));

@@ -99,6 +99,7 @@ public class ToolsTests
 	{
 		Texture2D texture = ShapesTexture();
 		texture.SetPixel(0, 5, Red); // a lone pixel is no run and must not stretch the next one
+		texture.SetPixel(1, 0, new Color(0f, 1f, 0f, 1f)); // a colour first met with no run must not end the scan
 		var data = TextureDataParser.GetAtlasTexturesData(texture);
 		var groups = Groups(data, v => (List<List<Vector2>>)((Dictionary<string, object>)v)["externalVertices"]);
 		AssertShapes(groups, 1f, 0f);
@@ -111,6 +112,20 @@ public class ToolsTests
 		var corner = TextureDataParser.TestUpdate(new Vector2(3f, 4f), texture);
 		Assert.Equal(25f / 9f, corner["xC"], 0.001f);
 		Assert.Equal(37f / 9f, corner["yC"], 0.001f);
+
+		// Row 0 (x 0-10) reaches row 6 (x 8-12) by a one-pixel column at x 10, past a separate block
+		// on rows 2-3: after that row gap the row-6 run gets an outline of its own, and none is empty.
+		var gap = new Texture2D(20, 8, TextureFormat.RGBA32, false);
+		for (int y = 0; y < 8; y++)
+		{
+			for (int x = 0; x < 20; x++)
+			{
+				bool red = y == 0 && x <= 10 || x == 10 && y <= 6 || y == 6 && x >= 8 && x <= 12 || (y == 2 || y == 3) && x <= 3;
+				gap.SetPixel(x, y, red ? Red : new Color(0f, 0f, 0f, 0f));
+			}
+		}
+		var rings = (List<List<Vector2>>)((Dictionary<string, object>)((Dictionary<string, object>)TextureDataParser.GetAtlasTexturesData(gap)["0"])["vertices"])["externalVertices"];
+		Assert.Equal(new[] { 0f, 2f, 6f }, rings.Select(r => r.Min(p => p.y)));
 	}
 
 	// J47: a click parses each sprite of the atlas (rows counted from the atlas's top) into a mesh of its
