@@ -10,14 +10,15 @@ using Xunit;
 
 public class DragonBonesTests
 {
-	// Bone "arm" moves x 0 -> 10 over "move" (10 frames at 10 fps, linear); "wave" holds x 0.
+	// Bone "arm" moves x 0 -> 10 over "move" (10 frames at 10 fps, linear); "wave" holds x 0; "pivot" holds pivot x 4.
 	private const string Skeleton = @"{""name"":""S"",""frameRate"":10,""armature"":[{""name"":""A"",
 		""bone"":[{""name"":""root""},{""name"":""arm"",""parent"":""root""}],
 		""skin"":[{""slot"":[{""name"":""s"",""parent"":""arm"",""display"":[{""name"":""box""}]}]}],
 		""animation"":[
 		{""name"":""move"",""duration"":10,""fadeInTime"":0,""loop"":1,""timeline"":[{""name"":""arm"",""frame"":[
 			{""duration"":10,""tweenEasing"":0,""transform"":{""x"":0}},{""duration"":0,""transform"":{""x"":10}}]}]},
-		{""name"":""wave"",""duration"":10,""timeline"":[{""name"":""arm"",""frame"":[{""duration"":10}]}]}]}]}";
+		{""name"":""wave"",""duration"":10,""timeline"":[{""name"":""arm"",""frame"":[{""duration"":10}]}]},
+		{""name"":""pivot"",""duration"":10,""timeline"":[{""name"":""arm"",""frame"":[{""duration"":10,""transform"":{""pX"":4}}]}]}]}]}";
 	private const string MeshAtlas = @"{""cm"":[{""name"":""box"",""n"":1,""s"":[{""l"":0,""c"":{""r"":255,""g"":0,""b"":0,""a"":255},
 		""v"":[{""x"":-1,""y"":-1},{""x"":1,""y"":-1},{""x"":1,""y"":1},{""x"":-1,""y"":1}],""t"":[0,1,2,0,2,3]}]}]}";
 
@@ -63,6 +64,11 @@ public class DragonBonesTests
 		Assert.Equal(10f, armature.GetLocalBounds().center.x, 2);
 		Assert.Equal(1, completions);
 		Assert.False(armature.Animation.IsPlaying);
+
+		// The pivot moves the bone's mesh back by its x.
+		armature.Animation.GotoAndPlay("pivot", 0);
+		Run(0.1f);
+		Assert.Equal(-4f, armature.GetLocalBounds().center.x, 2);
 		WorldClock.Clock.Remove(armature);
 	}
 

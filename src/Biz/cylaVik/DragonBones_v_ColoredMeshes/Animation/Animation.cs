@@ -465,6 +465,7 @@ namespace Biz.cylaVik.DragonBones_v_ColoredMeshes.Animation
 				tweenTransform.ScaleX = scaleX;
 				tweenTransform.ScaleY = scaleY;
 				bone.TransformTween = tweenTransform;
+				bone.TweenPivot = new Com.Viperstudio.Geom.Point(pivotX, pivotY);
 			}
 			
 			// Runs after all states have advanced, so completion reflects this tick.
